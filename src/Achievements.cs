@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+[System.Serializable]
+public class AchievementData
+{
+	public string name;
+	public int increments;
+	public string ID_IOS;
+	public string ID_ANDROID;
+	public bool hidden;
+
+	public string Id
+	{
+		get
+		{
+			return ID_ANDROID;
+		}
+	}
+
+	public float GetPercentCompleted(float current) {
+		// Zero increments count as complete and avoid dividing by zero.
+		if (increments == 0) { return 100f; }
+        // For example, 3 of 12 steps is 25 percent; values above the total clamp to 100.
+        float percentCompleted = (float)current / increments * 100;
+		return Mathf.Clamp(percentCompleted, 0, 100);
+	}
+}
+
+
+/*
+ * Available achievement types and info:
+-----------------------------------------
+    1. Incremental - have incremental steps and a total number of steps. The achievement is unlocked when the steps are
+    reported as being completed (the user should not be told they are doing this). Incremental achievements can also
+    be incrementaly reported via incrementAchievement or with a count value. 100% should be reported via revealAchievement
+    or the total count of the achievement. These achievement types can be hidden.
+
+    2. Standard - all other achievements. These achievements can be hidden and crated as secret from the Play Games developer dashboard.
+*/
+
+public static class Achievements
+{
+	static GameManager gm => GameManager.Instance;
+	static vehicle playerSettings => gm.player;
+	public static List<AchievementData> achievements => Database.Instance.achievements;
+
+	public static void CheckForCompletion()
+	{
+		//meticulous
+		if (gm.player.hasWon)
+		{
+			int career = gm.round[0];
+			ReportProgress(achievements[0], career);
+		}
+        //online adict
+        if (playerSettings.wins_MP > 0)
+        {
+            ReportCompleted(achievements[1]);	        
+        }
+
+		if (playerSettings.upgradeStages[0] > 0 || playerSettings.upgradeStages[1] > 0 || playerSettings.upgradeStages[2] > 0) {
+			ReportCompleted(achievements[2]);
+
+		}
+		bool newCarInGarage = false;
+		// Inventory slots 4 and 5 hold engines and liveries; engines 31 and 41 and livery 0 do not
+		// count as a new car.
+		var engines = gm.inventory[4].items;
+		var liveries = gm.inventory[5].items;
+		Item DieselVW = engines[31];
+		Item LV8 = engines[41];
+
+		foreach (Item engine in engines) {
+			if (engine.purchased && engine != DieselVW && engine != LV8) {
+				newCarInGarage = true;
+				break;
+			}
+		}
+		if (!newCarInGarage) {
+			Item default_livery = liveries[0];
+			foreach (Item livery in liveries) {
+				if (livery.purchased && livery != default_livery) {
+					newCarInGarage = true;
+					break;
+				}
+			}
+		}
+		if (newCarInGarage) {
+			ReportCompleted(achievements[3]);
+
+		}
+		//RedLine Rock Regular Finalist
+		if (gm.inventory[3].items[1].purchased)
+		{
+			ReportCompleted(achievements[4]);
+		}
+		//RedLine Rock Pro Finalist
+		if (gm.inventory[3].items[2].purchased)
+		{
+			ReportCompleted(achievements[5]);
+		}
+		//RedLine Rock Xtreme Finalist
+		if (gm.inventory[3].items[3].purchased)
+		{
+			ReportCompleted(achievements[6]);
+		}
+
+		//motorhead
+		int upgrades = 0;
+		upgrades += playerSettings.upgradeStages[0];
+		upgrades += playerSettings.upgradeStages[1];
+		upgrades += playerSettings.upgradeStages[2];
+		ReportProgress(achievements[7], upgrades);
+
+		//grand champion
+		//has won the Xtreme Pro championship
+        if (gm.inventory[3].items[3].purchased)
+		{
+			// Level is zero-based, so reporting adds one to match the step count.
+			ReportProgress(achievements[8], gm.level[3] + 1);
+		}
+	}
+
+	private static void ReportCompleted(AchievementData achievement)
+	{
+		Debug.Log("ACHIEVEMENTS: ReportCompleted() for " + achievement.name);
+		if (achievement.hidden) {
+			Prime31.PlayGameServices.revealAchievement(achievement.Id ); 
+		}
+	    // Unlocking is sent every check even when already unlocked.
+	    Prime31.PlayGameServices.unlockAchievement(achievement.Id, true );	//only by unlocking achievement once will it will become unlocked even if already visible
+	}
+
+	private static void ReportProgress(AchievementData achievement, int currentSteps)
+	{
+		//always check local metadata to see how many steps are already completed:
+		var allMeta = Prime31.PlayGameServices.getAllAchievementMetadata();
+		if (allMeta == null) {
+			Debug.Log("ACHIEVEMENTS.ReportProgress() canceled because metadata was null!");
+			return;
+		}
+		var data = allMeta.Find(x => x.achievementId == achievement.Id);
+		if (data == null) {
+			Debug.Log("ACHIEVEMENTS.ReportProgress() canceled because no metadata was found for " + achievement.name);
+			return;
+		}
+		// Only the gap above what the service already records is sent, since increments add up;
+		// equal or lower counts send nothing.
+		int progress = currentSteps - data.completedSteps;
+		Debug.Log("ACHIEVEMENTS.ReportProgress() STATUS - " + achievement.name + " currentSteps= " + currentSteps + " completedSteps= " + data.completedSteps + " progress= " + progress);
+		if (progress > 0 ) {
+			Debug.Log("ACHIEVEMENTS.ReportProgress() Reporting " + progress + " progress for " + achievement.name);
+			Prime31.PlayGameServices.incrementAchievement(achievement.Id, progress);
+		}
+	}
+
+    public static void ShowNativePopup() {
+        Prime31.PlayGameServices.showAchievements();
+    }
+}
