@@ -12,7 +12,7 @@ public class PauseMenuController : MonoBehaviour {
 
     public void Open() {
         // Restart is offered only in single player and not during burnout.
-        bool restartBtnEnabled = GameManager.Instance.gameMode == GameMode.singleplayer
+        bool restartBtnEnabled = GameManager.Instance.gameMode == RaceType.singleplayer
                                  && !(GameManager.Instance.gameState == GameMode.burnout);
 
         Tools.SetButtonState(restartBtn, restartBtnEnabled);
@@ -25,7 +25,7 @@ public class PauseMenuController : MonoBehaviour {
 
     public void OnLeaveBtn() {
         // Leaving tries an advert only in single player.
-        if (GameManager.Instance.gameMode == GameMode.singleplayer)
+        if (GameManager.Instance.gameMode == RaceType.singleplayer)
             InterstitialAds.AttemptDisplay();
 
         UIManager.Instance.HUDMenu.oldNGUImenu.UnPauseGame();

@@ -27,7 +27,7 @@ public class RacingStatsMenu : Welmenia.Menu {
 
     public void OnTapToContinueBtn() {
         // Tapping does nothing outside single player.
-        if (GameManager.Instance.gameMode != GameMode.SINGLEPLAYER) {
+        if (GameManager.Instance.gameMode != RaceType.singleplayer) {
             return;
         }
 

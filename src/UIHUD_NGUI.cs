@@ -21,8 +21,8 @@ public class UIHUD_NGUI : MonoBehaviour {
 
     private void OnApplicationPause(bool paused)
     {
-        // Only classic races pause when the app is sent to the background.
-        if (paused && GameManager.Instance.gameMode == RaceType.classic)
+        // Only single-player races pause when the app is sent to the background.
+        if (paused && GameManager.Instance.gameMode == RaceType.singleplayer)
             PauseGame();
     }
 

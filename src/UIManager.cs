@@ -143,7 +143,7 @@ public class UIManager : MonoBehaviour
 
 	public void refreshHelmets()
 	{
-		if(m.gameMode == GameMode.singlePlayer)
+		if(m.gameMode == RaceType.singleplayer)
 		{
 			refreshPlayerHelmet();
 			refreshOpponentHelmet();
@@ -225,7 +225,7 @@ public class UIManager : MonoBehaviour
 
 		if(m.NPCvehicle != null)
 		{
-			m.NPCvehicle.setHelmet(vehicleGraphic);
+			StartCoroutine(m.NPCvehicle.setHelmet(vehicleGraphic));
 		}
 
 	}

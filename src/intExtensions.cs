@@ -2,9 +2,9 @@ using UnityEngine;
 
 public static class intExtensions {
 	/// <summary>
-	/// Always returns true whatever the cost.
+	/// Whether the player's credits cover the cost.
 	/// </summary>
 	public static bool Affordable(this int cost) { 
-		return true; 
+		return cost <= GameManager.Instance.credits; 
 	}
 }

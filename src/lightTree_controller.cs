@@ -18,6 +18,10 @@ public class lightTree_controller : MonoBehaviour {
 	Color stagingInactiveColour;
 
 	public Transform[] positions;
+	/// <summary>
+	/// The track's start position of each lane, indexed by lane id (1 left, 2 right).
+	/// </summary>
+	public Transform[] spawnPoints;
 
 	public GameObject[] _P1stagingA;
 	public GameObject[] _P1stagingB;
@@ -53,9 +57,10 @@ public class lightTree_controller : MonoBehaviour {
 
 	void Awake() {
 
-		// Registers itself with GameManager so race code can reach the tree. This needs
+		// Registers itself and the lanes with GameManager so race code can reach them. This needs
 		// GameManager.Instance to exist before this Awake runs.
 		GameManager.Instance.lightTree = this;
+		GameManager.Instance.spawnPoint = spawnPoints;
 
 		// reset reads stagingInactiveColour before the block below sets it, so the staging colours
 		// are assigned inside reset itself.

@@ -235,7 +235,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
     void  playNetworkplayerBurnoutSound (
     )
     {
-        sound.burnout ();
+        StartCoroutine (sound.burnout ());
     }
     public void  playLaunchSound (
     )

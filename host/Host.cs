@@ -1,0 +1,177 @@
+// The Unity player's part: loads the scene, runs the frames and does what a finger on the phone does for each
+// typed command. Tests drive the game through the same commands.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+public class Host
+{
+    public const float FrameTime = 1f / 60f;
+    readonly bool fast;
+    SceneBuilder scene;
+    static bool ranBefore;
+
+    public Host(bool fast)
+    {
+        this.fast = fast;
+    }
+
+    public bool Quit => Engine.QuitRequested;
+
+    /// Loads the scene as the phone does at start: GameManager.Awake starts the game.
+    public string Start()
+    {
+        if (ranBefore)
+            ResetStatics();
+        ranBefore = true;
+        scene = new SceneBuilder(Path.Combine(AppContext.BaseDirectory, "scene.json"));
+        scene.BuildAssets();
+        Engine.BuildIndex = new Dictionary<string, int> { { "menu", 0 }, { "game", 3 } };
+        Engine.SceneBuilder = scene.BuildScene;
+        Engine.BeginScene();
+        scene.BuildScene("main");
+        scene.WireButtons();
+        Engine.EndScene();
+        return Run(1);
+    }
+
+    /// A second game in the same process starts as a new process would: every static of the game and the
+    /// stand-ins back to its first value.
+    static void ResetStatics()
+    {
+        foreach (Assembly a in new[] { typeof(GameManager).Assembly, typeof(GameObject).Assembly })
+            foreach (Type t in a.GetTypes().Where(t => !t.ContainsGenericParameters))
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!f.IsLiteral && !f.IsInitOnly)
+                        f.SetValue(null, null);
+                t.TypeInitializer?.Invoke(null, null);
+            }
+    }
+
+    public string Run(int frames)
+    {
+        var output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            for (int i = 0; i < frames && !Engine.QuitRequested; i++)
+            {
+                Engine.Frame(FrameTime);
+                if (!fast)
+                    Thread.Sleep((int)(FrameTime * 1000));
+            }
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
+    /// One typed command; returns what it printed (the screen for "show", a native screen's list, ...).
+    public string Do(string line)
+    {
+        string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+            return "";
+        string arg = words.Length > 1 ? words[1] : "";
+        switch (words[0].ToLowerInvariant())
+        {
+            case "press":
+                GameObject button = FindActive(arg);
+                var ui = button == null ? null : button.GetComponent<UnityEngine.UI.Button>();
+                if (button == null)
+                    return "no " + arg + " on the screen\n";
+                if (ui != null && ui.interactable && ui.enabled)
+                    ui.onClick.Invoke();
+                else if (ui == null)
+                    button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                return Run(1);
+            case "escape":
+                Input.PressKey(KeyCode.Escape);
+                return Run(1);
+            case "gas":
+                return Gas(arg == "on");
+            case "wait":
+                return Run((int)Math.Ceiling(float.Parse(arg, CultureInfo.InvariantCulture) / FrameTime));
+            case "until":
+                string[] u = arg.Split(' ');
+                int limit = (int)((u.Length > 1 ? float.Parse(u[1], CultureInfo.InvariantCulture) : 60f) / FrameTime);
+                var said = new StringBuilder();
+                for (int i = 0; i < limit && FindActive(u[0]) == null && !Quit; i++)
+                    said.Append(Run(1));
+                return said + (FindActive(u[0]) == null ? "timed out waiting for " + u[0] + "\n" : "");
+            case "show":
+                return Screen();
+            case "select":
+                string[] s = arg.Split(' ', 2);
+                FindActive(s[0]).GetComponent<UIPopupList>().selection = s[1];
+                return Run(1);
+            case "pick":
+                Prime31.PlayGameServices.ChooseSnapshot(arg);
+                return Run(1);
+            case "newsave":
+                Prime31.PlayGameServices.RequestNewSnapshot();
+                return Run(1);
+            case "quit":
+                Application.Quit();
+                return "";
+            default:
+                return "unknown command: " + line + "\n";
+        }
+    }
+
+    /// The gas pedal under the thumb: pressed or lifted, as the touch screen reports it to the pedal.
+    string Gas(bool down)
+    {
+        GameObject pedal = FindActive("gasPedal");
+        if (pedal == null)
+            return "no gasPedal on the screen\n";
+        VehicleInputMenu input = pedal.GetComponentInParent<VehicleInputMenu>();
+        if (down)
+            input.OnPedalDown();
+        else
+            input.OnPedalUp();
+        return Run(1);
+    }
+
+    /// What the screen shows: the active texts and labels, each with its object's name.
+    public string Screen()
+    {
+        var sb = new StringBuilder();
+        var buttons = new StringBuilder();
+        foreach (GameObject root in Engine.AllSceneObjects())
+            foreach (Component c in root.GetComponentsInChildren<Component>())
+            {
+                string text = c is TMPro.TMP_Text tmp ? tmp.text : c is UILabel label ? label.text : c is UnityEngine.UI.Text t ? t.text : null;
+                if (c is UnityEngine.UI.Button b && b.interactable || c is Clickable)
+                    buttons.Append(' ').Append(c.gameObject.name);
+                if (text != null && text.Trim().Length > 0)
+                    sb.Append(c.gameObject.name).Append(": ").Append(text.Replace("\n", " | ")).Append('\n');
+            }
+        return sb.Append("buttons:").Append(buttons).Append('\n').ToString();
+    }
+
+    public static GameObject FindActive(string name)
+    {
+        foreach (GameObject root in Engine.AllSceneObjects())
+            foreach (Transform t in root.GetComponentsInChildren<Transform>())
+                if (t.gameObject.name == name)
+                    return t.gameObject;
+        return null;
+    }
+
+    /// Quitting: the engine tells the scripts and writes PlayerPrefs, as Unity does.
+    public void Stop()
+    {
+        Engine.Shutdown();
+    }
+}

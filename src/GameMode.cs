@@ -1,0 +1,17 @@
+/// <summary>
+/// States of the race, held in GameManager.gameState. Some code compares the numbers themselves
+/// (e.g. below 8 the car is held still), so each value is fixed; 1 and 10 are unused.
+/// </summary>
+public enum GameMode
+{
+    mainmenu = 0,
+    matchmaking = 2,
+    tapToContinue = 3,
+    waitingForBurnout = 4,
+    burnout = 5,
+    prestaged = 6,
+    staged = 7,
+    green = 8,
+    racing = 9,
+    finished = 11
+}

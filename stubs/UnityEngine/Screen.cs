@@ -1,0 +1,10 @@
+// Stand-in for Unity's UnityEngine.Screen: size set by the host (default 1280x720).
+namespace UnityEngine
+{
+    public static partial class Screen
+    {
+        public static int width { get; set; } = 1280;
+        public static int height { get; set; } = 720;
+        public static float dpi { get; set; } = 320f;
+    }
+}

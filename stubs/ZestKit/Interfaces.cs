@@ -1,0 +1,25 @@
+// Stand-in for ZestKit's EaseType, LoopType, ITweenable and ITween<T> (Prime31.ZestKit).
+using System;
+
+namespace Prime31.ZestKit
+{
+	public enum EaseType { Linear, QuadIn, QuadOut, QuadInOut, CubicIn, CubicOut, CubicInOut }
+
+	public enum LoopType { None, RestartFromBeginning, PingPong }
+
+	public interface ITweenable
+	{
+		void start();
+		void stop(bool bringToCompletion = false);
+		bool isRunning();
+	}
+
+	public interface ITween<T> : ITweenable
+	{
+		ITween<T> setEaseType(EaseType easeType);
+		ITween<T> setDuration(float duration);
+		ITween<T> setDelay(float delay);
+		ITween<T> setLoops(LoopType loopType, int loops = 1, float delayBetweenLoops = 0f);
+		ITween<T> setCompletionHandler(Action<ITween<T>> completionHandler);
+	}
+}
