@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -51,8 +52,19 @@ public class Host
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                     if (!f.IsLiteral && !f.IsInitOnly)
                         f.SetValue(null, null);
-                t.TypeInitializer?.Invoke(null, null);
+                if (t.TypeInitializer != null)
+                    RunAgain(t.TypeInitializer);
             }
+    }
+
+    /// Reflection will not run a type's initializer twice; a call to it in IL does.
+    static void RunAgain(ConstructorInfo initializer)
+    {
+        var method = new DynamicMethod("again", null, Type.EmptyTypes, initializer.Module, true);
+        ILGenerator il = method.GetILGenerator();
+        il.Emit(OpCodes.Call, initializer);
+        il.Emit(OpCodes.Ret);
+        ((Action)method.CreateDelegate(typeof(Action)))();
     }
 
     public string Run(int frames)
@@ -151,7 +163,8 @@ public class Host
         foreach (GameObject root in Engine.AllSceneObjects())
             foreach (Component c in root.GetComponentsInChildren<Component>())
             {
-                string text = c is TMPro.TMP_Text tmp ? tmp.text : c is UILabel label ? label.text : c is UnityEngine.UI.Text t ? t.text : null;
+                string text = c is TMPro.TMP_Text tmp ? tmp.text : c is UILabel label ? label.text : c is UnityEngine.UI.Text t ? t.text
+                    : c is UISprite sprite && sprite.alpha > 0 && !string.IsNullOrEmpty(sprite.spriteName) ? "[" + sprite.spriteName + "]" : null;
                 if (c is UnityEngine.UI.Button b && b.interactable || c is Clickable)
                     buttons.Append(' ').Append(c.gameObject.name);
                 if (text != null && text.Trim().Length > 0)

@@ -28,7 +28,7 @@ namespace UnityEngine
 
         internal static void Resume()
         {
-            if (--s_Suspend > 0) return;
+            if (s_Suspend > 0 && --s_Suspend > 0) return;
             GameObject[] pending = s_Pending.ToArray();
             s_Pending.Clear();
             foreach (GameObject go in pending)

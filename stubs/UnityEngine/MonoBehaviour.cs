@@ -59,7 +59,7 @@ namespace UnityEngine
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
 
     // Per-type cache of message methods, searched by name through the class hierarchy.
-    internal static class Messages
+    internal static partial class Messages
     {
         static Dictionary<(Type, string), MethodInfo[]> s_Cache = new Dictionary<(Type, string), MethodInfo[]>();
 

@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    internal static class Serialization
+    internal static partial class Serialization
     {
         internal const int MaxDepth = 7;
         static Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
@@ -89,7 +89,7 @@ namespace UnityEngine
         }
     }
 
-    internal static class Cloner
+    internal static partial class Cloner
     {
         internal static Object Instantiate(Object original, bool place, Vector3 position, Quaternion rotation)
         {
