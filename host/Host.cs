@@ -10,6 +10,7 @@ using System.Reflection.Emit;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public class Host
 {
@@ -31,6 +32,9 @@ public class Host
         if (ranBefore)
             ResetStatics();
         ranBefore = true;
+        string[] size = (Environment.GetEnvironmentVariable("SCREEN_SIZE") ?? "").Split('x');  // the phone's screen, "1024x768"
+        if (size.Length == 2)
+            (UnityEngine.Screen.width, UnityEngine.Screen.height) = (int.Parse(size[0]), int.Parse(size[1]));
         scene = new SceneBuilder(Path.Combine(AppContext.BaseDirectory, "scene.json"));
         scene.BuildAssets();
         Engine.BuildIndex = new Dictionary<string, int> { { "menu", 0 }, { "game", 3 } };
@@ -38,8 +42,18 @@ public class Host
         Engine.BeginScene();
         scene.BuildScene("main");
         scene.WireButtons();
+        Object.DontDestroyOnLoad(new GameObject("EventSystem", typeof(Finger)));
         Engine.EndScene();
+        RegisterPlayGames();
         return Run(1);
+    }
+
+    /// What the Play Console holds for the game: its achievements (the Database's) and the ET board, lowest best.
+    static void RegisterPlayGames()
+    {
+        foreach (AchievementData a in UnityEngine.Object.FindObjectOfType<Database>().achievements)
+            Prime31.PlayGameServices.RegisterAchievement(a.Id, a.name, a.increments, a.hidden);
+        Prime31.PlayGameServices.RegisterLeaderboard("YOUR_LEADERBOARD_ID_ET_RECORD", true);
     }
 
     /// A second game in the same process starts as a new process would: every static of the game and the
@@ -91,6 +105,23 @@ public class Host
     /// One typed command; returns what it printed (the screen for "show", a native screen's list, ...).
     public string Do(string line)
     {
+        // What the game prints inside the command itself (a native screen opened by a click) comes first.
+        var said = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(said);
+        try
+        {
+            string more = Command(line);
+            return said + more;
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+    }
+
+    string Command(string line)
+    {
         string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0)
             return "";
@@ -98,20 +129,24 @@ public class Host
         switch (words[0].ToLowerInvariant())
         {
             case "press":
-                GameObject button = FindActive(arg);
-                var ui = button == null ? null : button.GetComponent<UnityEngine.UI.Button>();
-                if (button == null)
-                    return "no " + arg + " on the screen\n";
-                if (ui != null && ui.interactable && ui.enabled)
-                    ui.onClick.Invoke();
-                else if (ui == null)
-                    button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-                return Run(1);
+                return Touch(() =>
+                {
+                    GameObject button = FindActive(arg);
+                    var ui = button == null ? null : button.GetComponent<UnityEngine.UI.Button>();
+                    if (button == null)
+                        return "no " + arg + " on the screen\n";
+                    if (ui != null && ui.interactable && ui.enabled)
+                        ui.onClick.Invoke();
+                    else if (ui == null && (button.GetComponent<Collider>() is not Collider touch || touch.enabled))
+                        button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                    return "";
+                });
             case "escape":
                 Input.PressKey(KeyCode.Escape);
                 return Run(1);
             case "gas":
-                return Gas(arg == "on");
+            case "steer":
+                return Touch(() => Hold(words[0].ToLowerInvariant() == "gas" ? "gasPedal" : arg == "off" ? null : "steer" + arg, arg));
             case "wait":
                 return Run((int)Math.Ceiling(float.Parse(arg, CultureInfo.InvariantCulture) / FrameTime));
             case "until":
@@ -128,10 +163,12 @@ public class Host
                 FindActive(s[0]).GetComponent<UIPopupList>().selection = s[1];
                 return Run(1);
             case "pick":
-                Prime31.PlayGameServices.ChooseSnapshot(arg);
+                if (!Prime31.PlayGameServices.ChooseSnapshot(arg))
+                    return "no saved game " + arg + " in a saved-games list\n";
                 return Run(1);
             case "newsave":
-                Prime31.PlayGameServices.RequestNewSnapshot();
+                if (!Prime31.PlayGameServices.RequestNewSnapshot())
+                    return "no saved-games list with a new-saved-game button\n";
                 return Run(1);
             case "quit":
                 Application.Quit();
@@ -141,18 +178,33 @@ public class Host
         }
     }
 
-    /// The gas pedal under the thumb: pressed or lifted, as the touch screen reports it to the pedal.
-    string Gas(bool down)
+    /// A thumb on the gas pedal or a steer button: held down or lifted, as the touch screen reports it.
+    string Hold(string control, string how)
     {
-        GameObject pedal = FindActive("gasPedal");
-        if (pedal == null)
-            return "no gasPedal on the screen\n";
-        VehicleInputMenu input = pedal.GetComponentInParent<VehicleInputMenu>();
-        if (down)
+        VehicleInputMenu input = Object.FindObjectOfType<VehicleInputMenu>();
+        if (input == null || control != null && FindActive(control) == null)
+            return "no " + (control ?? "steering") + " on the screen\n";
+        if (control == "gasPedal" && how == "on")
             input.OnPedalDown();
-        else
+        else if (control == "gasPedal")
             input.OnPedalUp();
-        return Run(1);
+        else if (how == "left")
+            input.OnSteerLeftDown();
+        else if (how == "right")
+            input.OnSteerRightDown();
+        else
+            input.OnSteerUp();
+        return "";
+    }
+
+    /// The touch reaches the game during the next frame's Update, as Unity's event system delivers it: after the
+    /// Start of the objects made in the frame before.
+    string Touch(Func<string> touch)
+    {
+        string said = null;
+        Finger.touches.Enqueue(() => said = touch());
+        string frame = Run(1);
+        return said + frame;
     }
 
     /// What the screen shows: the active texts and labels, each with its object's name.
@@ -160,17 +212,20 @@ public class Host
     {
         var sb = new StringBuilder();
         var buttons = new StringBuilder();
+        var cameras = new StringBuilder();
         foreach (GameObject root in Engine.AllSceneObjects())
             foreach (Component c in root.GetComponentsInChildren<Component>())
             {
                 string text = c is TMPro.TMP_Text tmp ? tmp.text : c is UILabel label ? label.text : c is UnityEngine.UI.Text t ? t.text
                     : c is UISprite sprite && sprite.alpha > 0 && !string.IsNullOrEmpty(sprite.spriteName) ? "[" + sprite.spriteName + "]" : null;
-                if (c is UnityEngine.UI.Button b && b.interactable || c is Clickable)
+                if (c is UnityEngine.UI.Button b && b.interactable || c is Clickable && (c.GetComponent<Collider>() is not Collider touch || touch.enabled))
                     buttons.Append(' ').Append(c.gameObject.name);
+                if (c is Camera cam && cam.enabled)
+                    cameras.Append(' ').Append(c.gameObject.name);
                 if (text != null && text.Trim().Length > 0)
                     sb.Append(c.gameObject.name).Append(": ").Append(text.Replace("\n", " | ")).Append('\n');
             }
-        return sb.Append("buttons:").Append(buttons).Append('\n').ToString();
+        return sb.Append("camera:").Append(cameras).Append("\nbuttons:").Append(buttons).Append('\n').ToString();
     }
 
     public static GameObject FindActive(string name)

@@ -88,7 +88,7 @@ public class matchmaker : Photon.MonoBehaviour
 
 		// Leaving the room returns the client to the master server, and OnConnectedToMaster then
 		// joins a random room again.
-		if (PhotonNetwork.room != null) {
+		else if (PhotonNetwork.room != null) {
 			PhotonNetwork.LeaveRoom ();
 			yield break;
 		}

@@ -57,7 +57,7 @@ public sealed class Game : IDisposable
     /// Track 1 from the main menu, in the given lane; the race screen waits for the tap to continue.
     public void StartRace(string lane = "leftLaneBtn", string track = "track01Btn")
     {
-        Do("wait 1", "press singlePlayerBtn", "press " + lane, "press " + track, "until tapToContinueBtn 5");
+        Do("wait 1", "press singlePlayerBtn", "press " + lane, "press " + track, "until tapToContinueBtn 5", "wait 0.5");
     }
 
     /// A burnout with the pedal, then the gas lifted until the tree turns green and pressed again.

@@ -213,7 +213,7 @@ namespace Welmenia
 				if (type != null && (type == typeof(Dictionary<string,string>)
 					|| type == typeof(KeyValuePair<string,string>[])
 					|| type == typeof(KeyValuePair<string,string>)
-					|| type == EqualityComparer<string>.Default.GetType()))
+					|| typeof(IEqualityComparer<string>).IsAssignableFrom(type) && type.Assembly == typeof(string).Assembly))
 				{
 					return type;
 				}

@@ -6,7 +6,7 @@ namespace Prime31
 {
     public static class GoogleIAB
     {
-        // The store's products: id -> (price, title). Ids not listed get a price from fallbackPrices chosen by the id.
+        // The products on the Play Console: id -> (price, title). Ids not listed are not answered, as Google Play does.
         static Dictionary<string, (string price, string title)> catalogue = new Dictionary<string, (string, string)>
         {
             { "credits_pack_1", ("$0.99", "Pile of credits") },
@@ -14,10 +14,8 @@ namespace Prime31
             { "credits_pack_3", ("$4.99", "Case of credits") },
             { "credits_pack_4", ("$9.99", "Vault of credits") },
             { "unlock_everything", ("$9.99", "Unlock everything") },
-            { "remove_ads", ("$1.99", "Remove ads") },
             { "prize_doubler", ("$2.99", "Prize doubler") },
         };
-        static string[] fallbackPrices = { "$0.99", "$1.99", "$2.99", "$4.99", "$9.99" };
 
         // In memory only: no file, setting or environment variable makes a purchase succeed.
         static Dictionary<string, GooglePurchase> owned = new Dictionary<string, GooglePurchase>();
@@ -47,11 +45,10 @@ namespace Prime31
             var products = new List<GoogleSkuInfo>();
             foreach (var sku in skus)
             {
-                if (string.IsNullOrEmpty(sku))
-                    continue;
                 if (owned.TryGetValue(sku, out var purchase))
                     purchases.Add(purchase);
-                products.Add(SkuInfo(sku));
+                if (catalogue.TryGetValue(sku, out var entry))
+                    products.Add(new GoogleSkuInfo { productId = sku, price = entry.price, title = entry.title, description = entry.title });
             }
             ServiceRunner.Later(() => GoogleIABManager.OnQueryInventorySucceeded(purchases, products));
         }
@@ -73,18 +70,6 @@ namespace Prime31
             if (!owned.Remove(sku, out var purchase))
                 return;
             ServiceRunner.Later(() => GoogleIABManager.OnConsumePurchaseSucceeded(purchase));
-        }
-
-        static GoogleSkuInfo SkuInfo(string sku)
-        {
-            if (!catalogue.TryGetValue(sku, out var entry))
-            {
-                int sum = 0;
-                foreach (char c in sku)
-                    sum += c;
-                entry = (fallbackPrices[sum % fallbackPrices.Length], sku);
-            }
-            return new GoogleSkuInfo { productId = sku, price = entry.price, title = entry.title, description = entry.title };
         }
 
         static GooglePurchase NewPurchase(string sku)

@@ -9,7 +9,6 @@ namespace UnityEngine
     public partial class AsyncOperation : YieldInstruction
     {
         public bool isDone => true;
-        public float progress => 1f;
     }
 
     public static partial class Application
@@ -19,8 +18,6 @@ namespace UnityEngine
 
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool isMobilePlatform => true;
         public static bool isLoadingLevel { get; internal set; }
         public static int targetFrameRate { get; set; } = -1;
         public static int loadedLevel => s_LoadedLevel;

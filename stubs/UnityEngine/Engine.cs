@@ -100,12 +100,9 @@ namespace UnityEngine
                 Time.s_InFixed = false;
             }
 
-            // (3) Update
-            for (int i = 0, n = s_Behaviours.Count; i < n; i++)
-            {
-                MonoBehaviour mb = s_Behaviours[i];
-                if (mb.m_Update != null && mb.m_Running && mb.m_Started) Run(mb.m_Update);
-            }
+            // (3) Update; a behaviour enabled during the pass joins it in the next frame, as in Unity
+            foreach (MonoBehaviour mb in s_Behaviours.FindAll(b => b.m_Update != null && b.m_Running && b.m_Started))
+                if (mb.m_Running) Run(mb.m_Update);
 
             // (4) coroutines waiting for a frame or for seconds
             for (int i = 0, n = s_Coroutines.Count; i < n; i++)

@@ -42,7 +42,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -95,13 +94,6 @@ namespace UnityEngine
                 if (c is T t) list.Add(t);
             return list.ToArray();
         }
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (Component c in m_Components)
-                if (type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
-        }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -109,12 +101,6 @@ namespace UnityEngine
             var list = new List<T>();
             Collect(this, list, includeInactive, true);
             return list.Count > 0 ? list[0] : default;
-        }
-        public Component GetComponentInChildren(Type type)
-        {
-            foreach (Component c in GetComponentsInChildren<Component>())
-                if (type.IsInstanceOfType(c)) return c;
-            return null;
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)

@@ -26,13 +26,9 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => s_ThisFrame.Contains(key);
         public static bool GetKey(KeyCode key) => s_ThisFrame.Contains(key);
         public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out float v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
-        public static Vector3 mousePosition => Vector3.zero;
         public static int touchCount => 0;
-        public static Vector3 acceleration { get; set; } = new Vector3(0, -1, 0);
+        public static Vector3 acceleration { get; set; } = new Vector3(0, 0, -1);
         public static bool touchPressureSupported { get; set; }
     }
 }

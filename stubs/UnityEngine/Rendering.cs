@@ -140,18 +140,12 @@ namespace UnityEngine
 
     public partial class MeshRenderer : Renderer { }
 
-    public enum LightType { Spot = 0, Directional = 1, Point = 2 }
-
     public partial class Light : Behaviour
     {
         [SerializeField] float m_Intensity = 1f;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] float m_Range = 10f;
-        [SerializeField] LightType m_Type = LightType.Point;
         public float intensity { get => m_Intensity; set => m_Intensity = value; }
         public Color color { get => m_Color; set => m_Color = value; }
-        public float range { get => m_Range; set => m_Range = value; }
-        public LightType type { get => m_Type; set => m_Type = value; }
     }
 
     public partial class Camera : Behaviour
@@ -187,13 +181,11 @@ namespace UnityEngine
     {
         [SerializeField] int m_MaxParticles = 1000;
         [SerializeField] float m_StartSize = 1f;
-        [SerializeField] float m_StartLifetime = 5f;
         [NonSerialized] List<float> m_Deaths = new List<float>();
         [NonSerialized] bool m_Playing;
 
         public int maxParticles { get => m_MaxParticles; set => m_MaxParticles = value; }
         public float startSize { get => m_StartSize; set => m_StartSize = value; }
-        public float startLifetime { get => m_StartLifetime; set => m_StartLifetime = value; }
         public bool isPlaying => m_Playing;
         public int particleCount
         {
@@ -209,23 +201,11 @@ namespace UnityEngine
         {
             if (particleCount < m_MaxParticles) m_Deaths.Add(Time.time + lifetime);
         }
-        public void Emit(int count)
-        {
-            for (int i = 0; i < count && particleCount < m_MaxParticles; i++) m_Deaths.Add(Time.time + m_StartLifetime);
-        }
         public void Play() => m_Playing = true;
         public void Stop() => m_Playing = false;
-        public void Clear() => m_Deaths.Clear();
     }
 
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-
-    public partial class AnimationClip : Object
-    {
-        public float length { get; set; } = 1f;
-    }
 
     public partial class AnimationState
     {
@@ -233,10 +213,6 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public float time { get; set; }
         public float length { get; set; } = 1f;
-        public float weight { get; set; } = 1f;
-        public bool enabled { get; set; }
-        public WrapMode wrapMode { get; set; }
-        public float normalizedTime { get => length > 0 ? time / length : 0; set => time = value * length; }
     }
 
     // Remembers what was played; states persist per clip name.
@@ -256,13 +232,10 @@ namespace UnityEngine
             }
         }
 
-        public bool Play() => lastPlayed != null && Play(lastPlayed);
-        public bool Play(string animation) => Play(animation, PlayMode.StopSameLayer);
-        public bool Play(string animation, PlayMode mode)
+        public bool Play(string animation)
         {
             lastPlayed = animation;
             AnimationState s = this[animation];
-            s.enabled = true;
             s.time = 0;
             return true;
         }
@@ -272,8 +245,6 @@ namespace UnityEngine
             Play(animation);
             return this[animation];
         }
-        public void CrossFade(string animation) => Play(animation);
-        public void CrossFade(string animation, float fadeLength) => Play(animation);
         public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) => PlayQueued(animation, queue);
         public bool IsPlaying(string name) => lastPlayed == name;
         public void Stop() => lastPlayed = null;
@@ -286,25 +257,20 @@ namespace UnityEngine
         [SerializeField] float m_Volume = 1f;
         [SerializeField] float m_Pitch = 1f;
         [SerializeField] float m_MinDistance = 1f;
-        [SerializeField] float m_MaxDistance = 500f;
         [SerializeField] bool m_PlayOnAwake = true;
-        [SerializeField] bool m_Mute;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
         public float pitch { get => m_Pitch; set => m_Pitch = value; }
         public float minDistance { get => m_MinDistance; set => m_MinDistance = value; }
-        public float maxDistance { get => m_MaxDistance; set => m_MaxDistance = value; }
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
-        public bool mute { get => m_Mute; set => m_Mute = value; }
         public bool isPlaying { get; private set; }
         // For the host/tests: how many PlayOneShot calls this source got.
         public int oneShotCount { get; private set; }
 
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
         public void PlayOneShot(AudioClip clip) => oneShotCount++;
         public void PlayOneShot(AudioClip clip, float volumeScale) => oneShotCount++;
     }
@@ -312,13 +278,11 @@ namespace UnityEngine
     public partial class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public static partial class QualitySettings
     {
         static int s_Level = 3;
-        public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
         public static int GetQualityLevel() => s_Level;
         public static void SetQualityLevel(int index) => s_Level = index;
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) => s_Level = index;
@@ -327,6 +291,5 @@ namespace UnityEngine
     public static partial class Profiler
     {
         public static int maxNumberOfSamplesPerFrame { get; set; }
-        public static bool enabled { get; set; }
     }
 }

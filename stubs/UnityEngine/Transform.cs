@@ -122,6 +122,5 @@ namespace UnityEngine
             }
             Engine.Refresh(m_GameObject);
         }
-        public void DetachChildren() { foreach (Transform c in m_Children.ToArray()) c.SetParent(null); }
     }
 }
