@@ -216,7 +216,7 @@ public class Host
         foreach (GameObject root in Engine.AllSceneObjects())
             foreach (Component c in root.GetComponentsInChildren<Component>())
             {
-                string text = c is TMPro.TMP_Text tmp ? tmp.text : c is UILabel label ? label.text : c is UnityEngine.UI.Text t ? t.text
+                string text = c is TMPro.TMP_Text tmp && tmp.alpha > 0 ? tmp.text : c is UILabel label && label.alpha > 0 ? label.text : c is UnityEngine.UI.Text t ? t.text
                     : c is UISprite sprite && sprite.alpha > 0 && !string.IsNullOrEmpty(sprite.spriteName) ? "[" + sprite.spriteName + "]" : null;
                 if (c is UnityEngine.UI.Button b && b.interactable || c is Clickable && (c.GetComponent<Collider>() is not Collider touch || touch.enabled))
                     buttons.Append(' ').Append(c.gameObject.name);
@@ -228,11 +228,12 @@ public class Host
         return sb.Append("camera:").Append(cameras).Append("\nbuttons:").Append(buttons).Append('\n').ToString();
     }
 
+    /// An active object by its name, or by the end of its path where names repeat ("items4/button").
     public static GameObject FindActive(string name)
     {
         foreach (GameObject root in Engine.AllSceneObjects())
             foreach (Transform t in root.GetComponentsInChildren<Transform>())
-                if (t.gameObject.name == name)
+                if (t.gameObject.name == name || name.Contains('/') && (t.parent != null ? t.parent.gameObject.name + "/" + t.gameObject.name : "") == name)
                     return t.gameObject;
         return null;
     }

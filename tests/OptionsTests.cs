@@ -78,7 +78,7 @@ public class OptionsTests
     public void AChosenLanguageIsCurrentAfterARestartAndASavedQualityLevelIsSetAtStart()
     {
         using var game = new Game();
-        game.Do("wait 1", "press optionsBtn");
+        game.Do("wait 1", "press optionsBtn", "wait 0.1");
         Assert.Equal(new[] { "English", "Deutsch", "Francais" }, UnityEngine.Object.FindObjectOfType<UIPopupList>().items);
         Assert.Equal("English", game.Text("languageLabel"));
         game.Do("select languageList Deutsch", "press optionsBackBtn");
@@ -88,7 +88,7 @@ public class OptionsTests
 
         game.Restart();
         Assert.Equal(1, QualitySettings.GetQualityLevel());
-        game.Do("wait 1", "press optionsBtn");
+        game.Do("wait 1", "press optionsBtn", "wait 0.1");
         Assert.Equal("Deutsch", Localization.instance.currentLanguage);
         Assert.Equal("Deutsch", game.Text("languageLabel"));
     }
@@ -102,7 +102,7 @@ public class OptionsTests
             try
             {
                 using var game = new Game();
-                game.Do("wait 1", "press optionsBtn");
+                game.Do("wait 1", "press optionsBtn", "wait 0.1");
                 Assert.Equal(Vector3.one * scale, UIManager.Instance.optionsMenu.transform.localScale);
             }
             finally

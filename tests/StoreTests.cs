@@ -43,12 +43,18 @@ public class StoreTests
         using var game = new Game();
         GameManager m = Game.Manager;
         IAPMenuController store = UIManager.Instance.IAPMenu;
-        int pack = Database.Instance.purchases[1].goodsQuantity;
-        game.Do("wait 0.5", "press buyCashBtn");
+        // A pack bought earlier and not yet consumed is found by the inventory query that the start makes.
+        GoogleIAB.TestRecordOwned("credits_pack_1");
+        PurchaseManager.RequestAllProducts();
+        game.Do("wait 0.5");
+        int pack = Database.Instance.purchases[0].goodsQuantity + Database.Instance.purchases[1].goodsQuantity;
+        Assert.Equal(Database.Instance.purchases[0].goodsQuantity, (int)m.credits);
+
+        game.Do("press buyCashBtn");
         GoogleIAB.TestMarkPaid("credits_pack_2");
         PressItem(game, 1);
         Assert.Equal(pack, (int)m.credits);
-        Assert.Equal("<sprite=\"credits icon\" index=0>" + pack.ToString("N0"), game.Text("addCreditsAnimText"));
+        Assert.Equal("<sprite=\"credits icon\" index=0>" + Database.Instance.purchases[1].goodsQuantity.ToString("N0"), game.Text("addCreditsAnimText"));
         Assert.False(game.Shows("processingPopup"));
         Assert.False(Ads.active);
         Assert.True(game.Shows("removeAdsPurchasedText"));
