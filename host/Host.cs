@@ -160,8 +160,14 @@ public class Host
                 return Screen();
             case "select":
                 string[] s = arg.Split(' ', 2);
-                FindActive(s[0]).GetComponent<UIPopupList>().selection = s[1];
-                return Run(1);
+                return Touch(() =>
+                {
+                    UIPopupList list = FindActive(s[0])?.GetComponent<UIPopupList>();
+                    if (list == null)
+                        return "no list " + s[0] + " on the screen\n";
+                    list.selection = s[1];
+                    return "";
+                });
             case "pick":
                 if (!Prime31.PlayGameServices.ChooseSnapshot(arg))
                     return "no saved game " + arg + " in a saved-games list\n";

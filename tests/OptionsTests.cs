@@ -128,6 +128,12 @@ public class OptionsTests
         game.StartRace();
         Assert.False(game.Shows("tutorialA"));
 
+        // A race run is no longer the first: the pages stay away after a restart too.
+        game.Race();
+        game.Restart();
+        game.StartRace();
+        Assert.False(game.Shows("tutorialA"));
+
         game.Do("press backBtn", "press leaveBtn", "wait 2", "press optionsBtn");
         Assert.Null(game.Text("tutorialTick"));
         game.Do("press tutorialCheckbox", "press optionsBackBtn");
