@@ -1,4 +1,4 @@
-// Stand-in for the native side of the Prime31 plug-ins: a hidden object whose Update delivers their callbacks on a later frame.
+// Stand-in for the native side of the Prime31 plug-ins and Unity Ads: a hidden object whose Update delivers their callbacks on a later frame.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -33,40 +33,7 @@ namespace UnityEngine.Advertisements
             TestNextResult = ShowResult.Finished;
             showCount++;
             Console.WriteLine("[Unity Ads] video " + placementId + ": " + result);
-            AdsRunner.Later(() => showOptions?.resultCallback?.Invoke(result));
-        }
-    }
-
-    // The hidden object whose Update delivers the results on a later frame.
-    internal class AdsRunner : MonoBehaviour
-    {
-        static AdsRunner instance;
-        static List<KeyValuePair<int, Action>> queue = new List<KeyValuePair<int, Action>>();
-
-        public static void Later(Action action)
-        {
-            if (instance == null)
-            {
-                var go = new GameObject("Unity Ads");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<AdsRunner>();
-            }
-            queue.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
-        }
-
-        void Update()
-        {
-            for (int i = 0; i < queue.Count;)
-            {
-                if (queue[i].Key < Time.frameCount)
-                {
-                    var action = queue[i].Value;
-                    queue.RemoveAt(i);
-                    action();
-                }
-                else
-                    i++;
-            }
+            Prime31.ServiceRunner.Later(() => showOptions?.resultCallback?.Invoke(result));
         }
     }
 }
