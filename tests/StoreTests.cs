@@ -7,13 +7,9 @@ using Xunit;
 
 public class StoreTests
 {
-    /// Taps the store item's `button` as "press" does (every item's button has that name, so "press" finds only the first).
     static void PressItem(Game game, int item)
     {
-        var button = UIManager.Instance.IAPMenu.items[item].button;
-        if (button.gameObject.activeInHierarchy && button.interactable)
-            button.onClick.Invoke();
-        game.Do("wait 0.5");
+        game.Do("press items" + item + "/button", "wait 0.5");
     }
 
     [Fact]
