@@ -17,9 +17,6 @@ namespace Prime31.ZestKit
 	public interface ITween<T> : ITweenable
 	{
 		ITween<T> setEaseType(EaseType easeType);
-		ITween<T> setDuration(float duration);
-		ITween<T> setDelay(float delay);
-		ITween<T> setLoops(LoopType loopType, int loops = 1, float delayBetweenLoops = 0f);
 		ITween<T> setCompletionHandler(Action<ITween<T>> completionHandler);
 	}
 }

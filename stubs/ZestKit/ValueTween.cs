@@ -27,17 +27,7 @@ namespace Prime31.ZestKit
 		}
 
 		public ITween<T> setEaseType(EaseType easeType) { timing.ease = easeType; return this; }
-		public ITween<T> setDuration(float duration) { timing.duration = duration; return this; }
-		public ITween<T> setDelay(float delay) { timing.delay = delay; return this; }
 		public ITween<T> setCompletionHandler(Action<ITween<T>> completionHandler) { this.completionHandler = completionHandler; return this; }
-
-		public ITween<T> setLoops(LoopType loopType, int loops = 1, float delayBetweenLoops = 0f)
-		{
-			timing.loopType = loopType;
-			timing.loops = loops;
-			timing.delayBetweenLoops = delayBetweenLoops;
-			return this;
-		}
 
 		public bool isRunning() { return running; }
 
