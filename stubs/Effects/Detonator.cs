@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class Detonator : MonoBehaviour
 {
-	public int explosions { get; private set; }
+	public int explosions;
 
 	public void Explode()
 	{

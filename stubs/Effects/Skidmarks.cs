@@ -1,4 +1,4 @@
-// Stand-in for the Skidmarks effect: no mesh, it hands out mark indices from a ring buffer and counts the marks.
+// Stand-in for the Skidmarks effect: no mesh, it hands out mark indices from a ring buffer.
 using UnityEngine;
 
 public class Skidmarks : MonoBehaviour
@@ -7,14 +7,11 @@ public class Skidmarks : MonoBehaviour
 
 	int next;
 
-	public int marksAdded { get; private set; }
-
 	// Returns the index of the new mark, which the caller passes back as lastIndex to continue the strip.
 	public int AddSkidMark(Vector3 pos, Vector3 normal, float intensity, float width, int lastIndex)
 	{
 		int index = next;
 		next = (next + 1) % maxMarks;
-		marksAdded++;
 		return index;
 	}
 }

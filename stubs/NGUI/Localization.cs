@@ -1,5 +1,4 @@
-// Stand-in for NGUI's Localization (2.x API): loads "key = value" lines of the chosen language TextAsset.
-using System.Collections.Generic;
+// Stand-in for NGUI's Localization (2.x API): the chosen language among its TextAssets, kept in PlayerPrefs.
 using UnityEngine;
 
 public class Localization : MonoBehaviour
@@ -18,7 +17,6 @@ public class Localization : MonoBehaviour
 	public TextAsset[] languages;
 
 	string mLanguage;
-	Dictionary<string, string> mDictionary = new Dictionary<string, string>();
 
 	public string currentLanguage
 	{
@@ -30,14 +28,7 @@ public class Localization : MonoBehaviour
 		set
 		{
 			if (mLanguage == value) return;
-			TextAsset asset = Find(value);
-			if (asset == null) return;
-			mDictionary.Clear();
-			foreach (string line in asset.text.Split('\n'))
-			{
-				int eq = line.IndexOf('=');
-				if (eq > 0) mDictionary[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
-			}
+			if (Find(value) == null) return;
 			mLanguage = value;
 			PlayerPrefs.SetString("Language", value);
 		}
@@ -62,12 +53,5 @@ public class Localization : MonoBehaviour
 		foreach (TextAsset a in languages)
 			if (a != null && a.name == name) return a;
 		return null;
-	}
-
-	public string Get(string key)
-	{
-		if (mLanguage == null) Pick();
-		string val;
-		return mDictionary.TryGetValue(key, out val) ? val : key;
 	}
 }

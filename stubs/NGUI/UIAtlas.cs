@@ -15,6 +15,5 @@ public class UIAtlas : MonoBehaviour
 	public List<Sprite> spriteList
 	{
 		get { return sprites; }
-		set { sprites = value; }
 	}
 }

@@ -15,7 +15,6 @@ public class UIButtonColor : MonoBehaviour
 	public Color defaultColor
 	{
 		get { Init(); return mColor; }
-		set { Init(); mColor = value; }
 	}
 
 	void Init()

@@ -10,11 +10,11 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
-public enum ConnectionState { Disconnected, Connecting, Connected, Disconnecting, InitializingApplication }
+public enum ConnectionState { Disconnected, Connecting, Connected, Disconnecting }
 
-public enum ClientState { Uninitialized, PeerCreated, ConnectingToMasterserver, ConnectedToMaster, JoinedLobby, Joining, Joined, Leaving, Disconnecting, Disconnected }
+public enum ClientState { Uninitialized, PeerCreated, ConnectingToMasterserver, ConnectedToMaster, Joining, Joined, Leaving, Disconnecting, Disconnected }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { Others, MasterClient, OthersBuffered }
 
 public static class PhotonNetwork
 {
@@ -63,7 +63,6 @@ public static class PhotonNetwork
     public static PhotonPlayer player { get { return localPlayer; } }
     public static bool isMasterClient { get { return currentRoom != null && masterId == localPlayer.ID; } }
     public static int countOfPlayers { get { return playersOnRelay; } }
-    internal static int MasterId { get { return masterId; } }
 
     public static PhotonPlayer[] otherPlayers
     {
@@ -302,7 +301,7 @@ public static class PhotonNetwork
         localPlayer.ID = (int)o["actor"];
         masterId = (int)o["master"];
         lastViewNr = 0;
-        currentRoom = new Room((string)o["room"], (int)o["max"], (bool)o["open"]);
+        currentRoom = new Room((bool)o["open"]);
         foreach (JsonNode n in (JsonArray)o["players"])
         {
             int id = (int)n["id"];

@@ -12,8 +12,6 @@ public class PhotonPlayer
         this.isLocal = isLocal;
     }
 
-    public bool isMasterClient { get { return PhotonNetwork.room != null && PhotonNetwork.MasterId == ID; } }
-
     internal static PhotonPlayer Find(int id)
     {
         Room room = PhotonNetwork.room;

@@ -21,9 +21,8 @@ public class PhotonRelayClient
     ConcurrentQueue<JsonObject> incoming = new ConcurrentQueue<JsonObject>();
     List<JsonObject> inbox = new List<JsonObject>();
 
-    // Actor number and room name while in a room (0 / null outside).
+    // Actor number while in a room (0 outside).
     public volatile int Actor;
-    public volatile string Room;
 
     public PhotonRelayClient(string hostPort = null)
     {
@@ -99,12 +98,10 @@ public class PhotonRelayClient
                 if (type == "joined" || type == "created")
                 {
                     Actor = (int)o["actor"];
-                    Room = (string)o["room"];
                 }
                 else if (type == "left")
                 {
                     Actor = 0;
-                    Room = null;
                 }
                 incoming.Enqueue(o);
             }

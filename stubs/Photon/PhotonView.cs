@@ -17,16 +17,9 @@ public class PhotonView : MonoBehaviour
         get { return ownerId == 0 ? PhotonNetwork.room == null || PhotonNetwork.isMasterClient : ownerId == PhotonNetwork.player.ID; }
     }
 
-    public PhotonPlayer owner { get { return PhotonPlayer.Find(ownerId); } }
-
     public static PhotonView Get(Component component)
     {
         return component.GetComponent<PhotonView>();
-    }
-
-    public static PhotonView Get(GameObject gameObj)
-    {
-        return gameObj.GetComponent<PhotonView>();
     }
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)

@@ -6,15 +6,11 @@ public class Room
     internal List<PhotonPlayer> players = new List<PhotonPlayer>();
     bool isOpen;
 
-    internal Room(string name, int maxPlayers, bool open)
+    internal Room(bool open)
     {
-        this.name = name;
-        this.maxPlayers = maxPlayers;
         isOpen = open;
     }
 
-    public string name { get; private set; }
-    public int maxPlayers { get; private set; }
     public int playerCount { get { return players.Count; } }
 
     // A closed room is not joined at random; the change goes to the relay.

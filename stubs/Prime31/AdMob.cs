@@ -6,12 +6,10 @@ namespace Prime31
     public static class AdMobAndroid
     {
         public static int interstitialsShown;
-        static string[] testDevices;
         static bool loaded;
 
         public static void setTestDevices(string[] devices)
         {
-            testDevices = devices;
         }
 
         public static void requestInterstitial(string adUnitId)

@@ -6,24 +6,20 @@ namespace Prime31
     public static class GPGManager
     {
         public static event Action<string> authenticationSucceededEvent;
-        public static event Action<string> authenticationFailedEvent;
         public static event Action<GPGSnapshot> loadSnapshotSucceededEvent;
         public static event Action<string> loadSnapshotFailedEvent;
         public static event Action saveSnapshotSucceededEvent;
         public static event Action<string> saveSnapshotFailedEvent;
         public static event Action<GPGSnapshotMetadata> snapshotListUserSelectedSnapshotEvent;
         public static event Action snapshotListUserRequestedNewSnapshotEvent;
-        public static event Action snapshotListCanceledEvent;
 
         internal static void OnAuthenticationSucceeded(string playerId) { authenticationSucceededEvent?.Invoke(playerId); }
-        internal static void OnAuthenticationFailed(string error) { authenticationFailedEvent?.Invoke(error); }
         internal static void OnLoadSnapshotSucceeded(GPGSnapshot snapshot) { loadSnapshotSucceededEvent?.Invoke(snapshot); }
         internal static void OnLoadSnapshotFailed(string error) { loadSnapshotFailedEvent?.Invoke(error); }
         internal static void OnSaveSnapshotSucceeded() { saveSnapshotSucceededEvent?.Invoke(); }
         internal static void OnSaveSnapshotFailed(string error) { saveSnapshotFailedEvent?.Invoke(error); }
         internal static void OnSnapshotSelected(GPGSnapshotMetadata metadata) { snapshotListUserSelectedSnapshotEvent?.Invoke(metadata); }
         internal static void OnNewSnapshotRequested() { snapshotListUserRequestedNewSnapshotEvent?.Invoke(); }
-        internal static void OnSnapshotListCanceled() { snapshotListCanceledEvent?.Invoke(); }
     }
 
     public class GPGPlayerInfo
@@ -57,10 +53,6 @@ namespace Prime31
 
     public enum GPGSnapshotConflictPolicy
     {
-        Manual,
-        LongestPlaytime,
-        LastKnownGood,
-        MostRecentlyModified,
-        HighestProgress
+        MostRecentlyModified
     }
 }

@@ -1,26 +1,24 @@
 // Stand-in for Prime31's Google Play billing plug-in (GoogleIAB): answers from a small catalogue; nothing is paid unless a test says so.
-using System;
 using System.Collections.Generic;
 
 namespace Prime31
 {
     public static class GoogleIAB
     {
-        // The products on the Play Console: id -> (price, title). Ids not listed are not answered, as Google Play does.
-        static Dictionary<string, (string price, string title)> catalogue = new Dictionary<string, (string, string)>
+        // The products on the Play Console: id -> price. Ids not listed are not answered, as Google Play does.
+        static Dictionary<string, string> catalogue = new Dictionary<string, string>
         {
-            { "credits_pack_1", ("$0.99", "Pile of credits") },
-            { "credits_pack_2", ("$1.99", "Bag of credits") },
-            { "credits_pack_3", ("$4.99", "Case of credits") },
-            { "credits_pack_4", ("$9.99", "Vault of credits") },
-            { "unlock_everything", ("$9.99", "Unlock everything") },
-            { "prize_doubler", ("$2.99", "Prize doubler") },
+            { "credits_pack_1", "$0.99" },
+            { "credits_pack_2", "$1.99" },
+            { "credits_pack_3", "$4.99" },
+            { "credits_pack_4", "$9.99" },
+            { "unlock_everything", "$9.99" },
+            { "prize_doubler", "$2.99" },
         };
 
         // In memory only: no file, setting or environment variable makes a purchase succeed.
         static Dictionary<string, GooglePurchase> owned = new Dictionary<string, GooglePurchase>();
         static List<string> paid = new List<string>();
-        static int orders;
 
         // Test hook: the next purchase of this sku is paid (once).
         public static void TestMarkPaid(string sku)
@@ -47,8 +45,8 @@ namespace Prime31
             {
                 if (owned.TryGetValue(sku, out var purchase))
                     purchases.Add(purchase);
-                if (catalogue.TryGetValue(sku, out var entry))
-                    products.Add(new GoogleSkuInfo { productId = sku, price = entry.price, title = entry.title, description = entry.title });
+                if (catalogue.TryGetValue(sku, out var price))
+                    products.Add(new GoogleSkuInfo { productId = sku, price = price });
             }
             ServiceRunner.Later(() => GoogleIABManager.OnQueryInventorySucceeded(purchases, products));
         }
@@ -74,12 +72,9 @@ namespace Prime31
 
         static GooglePurchase NewPurchase(string sku)
         {
-            orders++;
             return new GooglePurchase
             {
-                productId = sku,
-                orderId = "GPA.0000-" + orders.ToString("D4"),
-                purchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()
+                productId = sku
             };
         }
     }

@@ -22,15 +22,11 @@ namespace Prime31
     public class GooglePurchase
     {
         public string productId;
-        public string orderId;
-        public long purchaseTime;
     }
 
     public class GoogleSkuInfo
     {
         public string productId;
         public string price;
-        public string title;
-        public string description;
     }
 }

@@ -121,14 +121,5 @@ namespace Prime31
             ServiceRunner.Later(GPGManager.OnNewSnapshotRequested);
             return true;
         }
-
-        // Host hook: the player backs out of the list.
-        public static void CancelSnapshotList()
-        {
-            if (!snapshotListOpen)
-                return;
-            snapshotListOpen = false;
-            ServiceRunner.Later(GPGManager.OnSnapshotListCanceled);
-        }
     }
 }

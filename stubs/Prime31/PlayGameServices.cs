@@ -53,10 +53,7 @@ namespace Prime31
             ServiceRunner.Later(() =>
             {
                 if (fails)
-                {
-                    GPGManager.OnAuthenticationFailed("Sign-in cancelled");
                     return;
-                }
                 signedIn = true;
                 GPGManager.OnAuthenticationSucceeded(getLocalPlayerInfo().playerId);
             });

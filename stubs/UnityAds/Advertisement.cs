@@ -1,12 +1,10 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements): a video is always ready; its result comes back a frame later.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.Advertisements
 {
     public enum ShowResult
     {
-        Failed,
         Skipped,
         Finished
     }
@@ -18,7 +16,6 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public static int showCount;
         // Test hook: the result of the next Show only (then back to Finished).
         public static ShowResult TestNextResult = ShowResult.Finished;
 
@@ -31,7 +28,6 @@ namespace UnityEngine.Advertisements
         {
             ShowResult result = TestNextResult;
             TestNextResult = ShowResult.Finished;
-            showCount++;
             Console.WriteLine("[Unity Ads] video " + placementId + ": " + result);
             Prime31.ServiceRunner.Later(() => showOptions?.resultCallback?.Invoke(result));
         }

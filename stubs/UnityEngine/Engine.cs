@@ -66,7 +66,6 @@ namespace UnityEngine
             Time.s_UnscaledDelta = deltaTime;
             Time.s_Delta = deltaTime * Time.timeScale;
             Time.s_Time += Time.s_Delta;
-            Time.s_Unscaled += deltaTime;
             Input.BeginFrame();
 
             // (1) Start before the first Update
@@ -304,7 +303,6 @@ namespace UnityEngine
             try { SceneBuilder?.Invoke(name); }
             catch (Exception e) { Debug.LogException(e); }
             EndScene();
-            Application.s_LoadedLevelName = name;
             Application.s_LoadedLevel = BuildIndex.TryGetValue(name, out int index) ? index : -1;
             Application.isLoadingLevel = false;
             Broadcast("OnLevelWasLoaded", Application.s_LoadedLevel);

@@ -30,7 +30,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
         public Transform transform => m_Transform;
-        public GameObject gameObject => this;
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy
         {
@@ -61,8 +60,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             Component c = AddComponentNoAwake(type);
             Engine.ComponentAdded(c);
             return c;
@@ -95,36 +93,26 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive)
+        public T GetComponentInChildren<T>()
         {
             var list = new List<T>();
-            Collect(this, list, includeInactive, true);
+            Collect(this, list, true);
             return list.Count > 0 ? list[0] : default;
         }
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        public T[] GetComponentsInChildren<T>()
         {
             var list = new List<T>();
-            Collect(this, list, includeInactive, false);
+            Collect(this, list, false);
             return list.ToArray();
         }
-        static bool Collect<T>(GameObject go, List<T> list, bool includeInactive, bool firstOnly)
+        static bool Collect<T>(GameObject go, List<T> list, bool firstOnly)
         {
-            if (!includeInactive && !go.activeInHierarchy) return false;
+            if (!go.activeInHierarchy) return false;
             foreach (Component c in go.m_Components)
                 if (c is T t) { list.Add(t); if (firstOnly) return true; }
             foreach (Transform child in go.m_Transform.m_Children)
-                if (Collect(child.m_GameObject, list, includeInactive, firstOnly)) return true;
+                if (Collect(child.m_GameObject, list, firstOnly)) return true;
             return false;
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-                if (t.m_GameObject.activeInHierarchy)
-                    foreach (Component c in t.m_GameObject.m_Components)
-                        if (c is T r) return r;
-            return default;
         }
 
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);

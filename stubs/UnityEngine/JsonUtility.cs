@@ -1,7 +1,6 @@
-// Stand-in for Unity's UnityEngine.JsonUtility (FromJsonOverwrite/ToJson with Unity's serialization rules).
+// Stand-in for Unity's UnityEngine.JsonUtility (FromJsonOverwrite with Unity's serialization rules).
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text.Json;
@@ -16,14 +15,6 @@ namespace UnityEngine
         {
             using JsonDocument doc = JsonDocument.Parse(json);
             Overwrite(doc.RootElement, objectToOverwrite, 0);
-        }
-
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-        public static object FromJson(string json, Type type)
-        {
-            object o = Activator.CreateInstance(type, true);
-            FromJsonOverwrite(json, o);
-            return o;
         }
 
         static void Overwrite(JsonElement e, object target, int depth)
@@ -66,50 +57,6 @@ namespace UnityEngine
             object target = existing ?? Activator.CreateInstance(type, true);
             Overwrite(e, target, depth);
             return target;
-        }
-
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            var stream = new System.IO.MemoryStream();
-            using (var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint }))
-                Write(w, obj, obj.GetType(), 0);
-            return System.Text.Encoding.UTF8.GetString(stream.ToArray());
-        }
-
-        static void Write(Utf8JsonWriter w, object value, Type type, int depth)
-        {
-            Type elem = Serialization.ElementType(type);
-            if (type == typeof(string)) w.WriteStringValue((string)value ?? "");
-            else if (type == typeof(bool)) w.WriteBooleanValue((bool)value);
-            else if (type.IsEnum) w.WriteNumberValue(Convert.ToInt64(value));
-            else if (type == typeof(float)) w.WriteNumberValue((float)value);
-            else if (type == typeof(double)) w.WriteNumberValue((double)value);
-            else if (type.IsPrimitive) w.WriteNumberValue(Convert.ToDecimal(value));
-            else if (typeof(Object).IsAssignableFrom(type))
-            {
-                w.WriteStartObject();
-                w.WriteNumber("instanceID", value is Object o && o ? o.GetInstanceID() : 0);
-                w.WriteEndObject();
-            }
-            else if (elem != null)
-            {
-                w.WriteStartArray();
-                if (value != null) foreach (object item in (IList)value) Write(w, item, elem, depth + 1);
-                w.WriteEndArray();
-            }
-            else
-            {
-                w.WriteStartObject();
-                if (value == null && depth <= Serialization.MaxDepth) value = Activator.CreateInstance(type, true);
-                if (value != null && depth <= Serialization.MaxDepth)
-                    foreach (FieldInfo f in Serialization.Fields(value.GetType()))
-                    {
-                        w.WritePropertyName(f.Name);
-                        Write(w, f.GetValue(value), f.FieldType, depth + 1);
-                    }
-                w.WriteEndObject();
-            }
         }
     }
 }

@@ -12,8 +12,6 @@ namespace UnityEngine
         internal int m_CoroutineCount;
         internal Action m_Update, m_FixedUpdate, m_LateUpdate;
 
-        public static void print(object message) => Debug.Log(message);
-
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value)
@@ -28,8 +26,6 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine, methodName);
         }
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.m_MethodName == methodName);
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.m_Routine == routine);
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
     }
 
@@ -55,8 +51,6 @@ namespace UnityEngine
     }
 
     public sealed partial class WaitForFixedUpdate : YieldInstruction { }
-
-    public sealed partial class WaitForEndOfFrame : YieldInstruction { }
 
     // Per-type cache of message methods, searched by name through the class hierarchy.
     internal static partial class Messages

@@ -14,7 +14,6 @@ namespace UnityEngine
         public string name { get => GetName(); set => SetName(value); }
         internal virtual string GetName() => m_Name;
         internal virtual void SetName(string value) => m_Name = value ?? "";
-        public int GetInstanceID() => m_Id;
         public override string ToString() => IsNull(this) ? "null" : $"{name} ({GetType().FullName})";
         public override bool Equals(object o) => o is Object other ? this == other : o == null && IsNull(this);
         public override int GetHashCode() => m_Id;
@@ -32,15 +31,12 @@ namespace UnityEngine
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
             Cloner.Instantiate(original, true, position, rotation);
 
-        // Destroyed at the end of the current frame (or after t seconds of game time).
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t)
+        // Destroyed at the end of the current frame.
+        public static void Destroy(Object obj)
         {
             if (IsNull(obj)) return;
-            Engine.s_PendingDestroy.Add((obj, Time.time + t));
+            Engine.s_PendingDestroy.Add((obj, Time.time));
         }
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -63,8 +59,9 @@ namespace UnityEngine
         }
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
-        public static Object[] FindObjectsOfType(Type type)
+        public static T[] FindObjectsOfType<T>() where T : Object
         {
+            Type type = typeof(T);
             var list = new List<Object>();
             foreach (GameObject go in Engine.s_GameObjects)
             {
@@ -75,8 +72,7 @@ namespace UnityEngine
             }
             var result = (Object[])Array.CreateInstance(type, list.Count);
             list.CopyTo(result);
-            return result;
+            return (T[])result;
         }
-        public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
     }
 }

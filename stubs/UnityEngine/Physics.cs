@@ -12,27 +12,20 @@ namespace UnityEngine
         internal static List<Rigidbody> s_Bodies = new List<Rigidbody>();
 
         [SerializeField] float m_Mass = 1f;
-        [SerializeField] float m_Drag;
         [SerializeField] float m_AngularDrag = 0.05f;
         [SerializeField] bool m_IsKinematic;
-        [SerializeField] bool m_UseGravity = true;
         [SerializeField] Vector3 m_CenterOfMass;
         Vector3 m_Velocity, m_AngularVelocity, m_Acceleration, m_AngularAcceleration;
 
         public Rigidbody() { s_Bodies.Add(this); }
 
-        public float mass { get => m_Mass; set => m_Mass = value > 0 ? value : 1e-7f; }
-        public float drag { get => m_Drag; set => m_Drag = value; }
-        public float angularDrag { get => m_AngularDrag; set => m_AngularDrag = value; }
+        public float mass => m_Mass;
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
-        public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
         public Vector3 centerOfMass { get => m_CenterOfMass; set => m_CenterOfMass = value; }
-        public Vector3 worldCenterOfMass => transform.TransformPoint(m_CenterOfMass);
         public Vector3 velocity { get => m_Velocity; set => m_Velocity = value; }
         public Vector3 angularVelocity { get => m_AngularVelocity; set => m_AngularVelocity = value; }
 
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-        public void AddForce(float x, float y, float z) => AddForce(new Vector3(x, y, z), ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (m_IsKinematic) return;
@@ -45,11 +38,8 @@ namespace UnityEngine
             }
         }
         public void AddRelativeForce(Vector3 force) => AddForce(transform.TransformDirection(force), ForceMode.Force);
-        public void AddRelativeForce(Vector3 force, ForceMode mode) => AddForce(transform.TransformDirection(force), mode);
 
         // Torque only changes angularVelocity (which scripts read back); the body is never rotated by it.
-        public void AddTorque(Vector3 torque) => AddTorque(torque, ForceMode.Force);
-        public void AddTorque(float x, float y, float z) => AddTorque(new Vector3(x, y, z), ForceMode.Force);
         public void AddTorque(Vector3 torque, ForceMode mode)
         {
             if (m_IsKinematic) return;
@@ -61,9 +51,7 @@ namespace UnityEngine
                 case ForceMode.VelocityChange: m_AngularVelocity += torque; break;
             }
         }
-        public void AddRelativeTorque(Vector3 torque) => AddTorque(transform.TransformDirection(torque), ForceMode.Force);
-        public void AddRelativeTorque(float x, float y, float z) => AddRelativeTorque(new Vector3(x, y, z));
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode) => AddTorque(transform.TransformDirection(torque), mode);
+        public void AddRelativeTorque(float x, float y, float z) => AddTorque(transform.TransformDirection(new Vector3(x, y, z)), ForceMode.Force);
 
         public Vector3 GetPointVelocity(Vector3 worldPoint) => m_Velocity;
 
@@ -77,7 +65,7 @@ namespace UnityEngine
                     continue;
                 if (!rb.m_IsKinematic)
                 {
-                    Vector3 v = (rb.m_Velocity + rb.m_Acceleration * dt) * Mathf.Clamp01(1f - rb.m_Drag * dt);
+                    Vector3 v = rb.m_Velocity + rb.m_Acceleration * dt;
                     v.y = 0;
                     // Tyres grip: a body standing on grounded wheels does not slide sideways.
                     Transform t = rb.m_GameObject.m_Transform;
@@ -95,9 +83,7 @@ namespace UnityEngine
     public partial class Collider : Component
     {
         [SerializeField] bool m_Enabled = true;
-        [SerializeField] bool m_IsTrigger;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
         public Rigidbody attachedRigidbody
         {
             get
@@ -109,17 +95,11 @@ namespace UnityEngine
         }
     }
 
-    public partial class BoxCollider : Collider
-    {
-        [SerializeField] Vector3 m_Center;
-        [SerializeField] Vector3 m_Size = Vector3.one;
-        public Vector3 center { get => m_Center; set => m_Center = value; }
-        public Vector3 size { get => m_Size; set => m_Size = value; }
-    }
+    public partial class BoxCollider : Collider { }
 
     public partial struct JointSpring
     {
-        public float spring, damper, targetPosition;
+        public float spring;
     }
 
     public partial struct WheelFrictionCurve
@@ -136,34 +116,22 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float force { get; set; }
-        public Collider collider { get; set; }
-        public float forwardSlip { get; set; }
-        public float sidewaysSlip { get; set; }
     }
 
     // Always grounded on the plane y = 0 under the wheel.
     public partial class WheelCollider : Collider
     {
-        [SerializeField] float m_Radius = 0.5f;
-        [SerializeField] float m_SuspensionDistance = 0.3f;
-        [SerializeField] float m_Mass = 20f;
-        [SerializeField] JointSpring m_SuspensionSpring = new JointSpring { spring = 35000f, damper = 4500f, targetPosition = 0.5f };
+        [SerializeField] JointSpring m_SuspensionSpring = new JointSpring { spring = 35000f };
         [SerializeField] WheelFrictionCurve m_ForwardFriction = DefaultFriction(0.4f, 1f, 0.8f, 0.5f);
         [SerializeField] WheelFrictionCurve m_SidewaysFriction = DefaultFriction(0.2f, 1f, 0.5f, 0.75f);
 
         static WheelFrictionCurve DefaultFriction(float es, float ev, float aslip, float av) => new WheelFrictionCurve
         { extremumSlip = es, extremumValue = ev, asymptoteSlip = aslip, asymptoteValue = av, stiffness = 1f };
 
-        public float radius { get => m_Radius; set => m_Radius = value; }
-        public float suspensionDistance { get => m_SuspensionDistance; set => m_SuspensionDistance = value; }
-        public float mass { get => m_Mass; set => m_Mass = value; }
-        public JointSpring suspensionSpring { get => m_SuspensionSpring; set => m_SuspensionSpring = value; }
+        public JointSpring suspensionSpring => m_SuspensionSpring;
         public WheelFrictionCurve forwardFriction { get => m_ForwardFriction; set => m_ForwardFriction = value; }
         public WheelFrictionCurve sidewaysFriction { get => m_SidewaysFriction; set => m_SidewaysFriction = value; }
         public float motorTorque { get; set; }
-        public float brakeTorque { get; set; }
-        public float steerAngle { get; set; }
-        public float rpm => 0f;
         public bool isGrounded => true;
 
         public bool GetGroundHit(out WheelHit hit)
@@ -174,8 +142,7 @@ namespace UnityEngine
             {
                 point = new Vector3(p.x, 0, p.z),
                 normal = Vector3.up,
-                force = (rb != null ? rb.mass : 1000f) * 9.81f / 4f,
-                collider = this
+                force = (rb != null ? rb.mass : 1000f) * 9.81f / 4f
             };
             return true;
         }
@@ -183,17 +150,14 @@ namespace UnityEngine
 
     public partial struct ContactPoint
     {
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
+        public Vector3 point { get; }
     }
 
     // Never delivered by this stand-in (no collisions); exists for OnCollisionEnter signatures.
     public partial class Collision
     {
-        public GameObject gameObject { get; set; }
-        public Vector3 relativeVelocity { get; set; }
-        public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
-        public Collider collider { get; set; }
-        public Transform transform => gameObject?.transform;
+        public GameObject gameObject { get; }
+        public Vector3 relativeVelocity { get; }
+        public ContactPoint[] contacts { get; } = new ContactPoint[0];
     }
 }

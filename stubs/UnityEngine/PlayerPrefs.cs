@@ -54,7 +54,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) => Values[key] = ("string", value ?? "");
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
         public static void DeleteAll() => Values.Clear();
 
         public static void Save()

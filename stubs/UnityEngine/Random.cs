@@ -20,8 +20,6 @@ namespace UnityEngine
             }
         }
 
-        public static void InitState(int seed) => s_Rng = new System.Random(seed);
-        public static float value => (float)Rng.NextDouble();
         public static int Range(int min, int max) => max <= min ? min : Rng.Next(min, max);
         public static float Range(float min, float max) => min + (max - min) * (float)Rng.NextDouble();
     }

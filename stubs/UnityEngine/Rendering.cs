@@ -6,85 +6,64 @@ namespace UnityEngine
 {
     public partial class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
         public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
     }
 
-    public partial class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
-    }
+    public partial class Shader : Object { }
 
     public partial class Texture : Object
     {
-        public int width { get; set; }
-        public int height { get; set; }
         public float mipMapBias { get; set; }
     }
 
     public partial class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     public partial class Sprite : Object { }
 
-    public partial class AudioClip : Object
-    {
-        public float length { get; set; }
-    }
+    public partial class AudioClip : Object { }
 
     public partial class TextAsset : Object
     {
         string m_Text;
         public TextAsset() : this("") { }
         public TextAsset(string text) { m_Text = text; }
-        public string text => m_Text;
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(m_Text);
         public override string ToString() => m_Text;
     }
 
     public partial class Material : Object
     {
         Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
-        Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
 
-        public Material(Shader shader) { this.shader = shader; }
+        public Material(Shader shader) { }
         public Material(Material source)
         {
             name = source.name;
-            shader = source.shader;
             mainTextureOffset = source.mainTextureOffset;
-            mainTextureScale = source.mainTextureScale;
             m_Textures = new Dictionary<string, Texture>(source.m_Textures);
-            m_Floats = new Dictionary<string, float>(source.m_Floats);
             m_Colors = new Dictionary<string, Color>(source.m_Colors);
         }
 
-        public Shader shader { get; set; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
 
         public void SetTexture(string name, Texture value) => m_Textures[name] = value;
         public Texture GetTexture(string name) => m_Textures.TryGetValue(name, out Texture t) ? t : null;
-        public void SetFloat(string name, float value) => m_Floats[name] = value;
-        public float GetFloat(string name) => m_Floats.TryGetValue(name, out float f) ? f : 0f;
+        public void SetFloat(string name, float value) { }
         public void SetColor(string name, Color value) => m_Colors[name] = value;
         public Color GetColor(string name) => m_Colors.TryGetValue(name, out Color c) ? c : Color.white;
-        public bool HasProperty(string name) => true;
     }
 
     // `material`/`materials` give this renderer its own copies on first use (like Unity); shared ones stay as they are.
     public partial class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
         [SerializeField] Material[] m_Materials = new Material[0];
         [NonSerialized] bool[] m_Owned;
 
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public bool isVisible => true;
 
         public Material sharedMaterial
@@ -92,28 +71,13 @@ namespace UnityEngine
             get => m_Materials.Length > 0 ? m_Materials[0] : null;
             set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; Own(0, false); }
         }
-        public Material[] sharedMaterials
-        {
-            get => (Material[])m_Materials.Clone();
-            set { m_Materials = (Material[])(value ?? new Material[0]).Clone(); m_Owned = null; }
-        }
-        public Material material
-        {
-            get => m_Materials.Length > 0 ? Instance(0) : null;
-            set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; Own(0, true); }
-        }
+        public Material material => m_Materials.Length > 0 ? Instance(0) : null;
         public Material[] materials
         {
             get
             {
                 for (int i = 0; i < m_Materials.Length; i++) Instance(i);
                 return (Material[])m_Materials.Clone();
-            }
-            set
-            {
-                m_Materials = (Material[])(value ?? new Material[0]).Clone();
-                m_Owned = new bool[m_Materials.Length];
-                for (int i = 0; i < m_Owned.Length; i++) m_Owned[i] = true;
             }
         }
 
@@ -138,8 +102,6 @@ namespace UnityEngine
         }
     }
 
-    public partial class MeshRenderer : Renderer { }
-
     public partial class Light : Behaviour
     {
         [SerializeField] float m_Intensity = 1f;
@@ -152,28 +114,12 @@ namespace UnityEngine
     {
         [SerializeField] float m_FieldOfView = 60f;
         public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
-
-        // The first enabled camera tagged "MainCamera" on an active object.
-        public static Camera main
-        {
-            get
-            {
-                foreach (GameObject go in Engine.s_GameObjects)
-                    if (!go.m_Destroyed && go.tag == "MainCamera" && go.activeInHierarchy && go.GetComponent<Camera>() is Camera c && c.enabled)
-                        return c;
-                return null;
-            }
-        }
     }
 
     public partial class CanvasGroup : Component
     {
         [SerializeField] float m_Alpha = 1f;
-        [SerializeField] bool m_Interactable = true;
-        [SerializeField] bool m_BlocksRaycasts = true;
         public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
     }
 
     // Counts emitted particles (each lives for its lifetime) up to maxParticles.
@@ -182,11 +128,9 @@ namespace UnityEngine
         [SerializeField] int m_MaxParticles = 1000;
         [SerializeField] float m_StartSize = 1f;
         [NonSerialized] List<float> m_Deaths = new List<float>();
-        [NonSerialized] bool m_Playing;
 
-        public int maxParticles { get => m_MaxParticles; set => m_MaxParticles = value; }
-        public float startSize { get => m_StartSize; set => m_StartSize = value; }
-        public bool isPlaying => m_Playing;
+        public int maxParticles => m_MaxParticles;
+        public float startSize => m_StartSize;
         public int particleCount
         {
             get
@@ -201,53 +145,42 @@ namespace UnityEngine
         {
             if (particleCount < m_MaxParticles) m_Deaths.Add(Time.time + lifetime);
         }
-        public void Play() => m_Playing = true;
-        public void Stop() => m_Playing = false;
     }
 
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+    public enum QueueMode { CompleteOthers = 0 }
 
     public partial class AnimationState
     {
-        public string name { get; set; }
         public float speed { get; set; } = 1f;
         public float time { get; set; }
-        public float length { get; set; } = 1f;
     }
 
-    // Remembers what was played; states persist per clip name.
+    // States persist per clip name.
     public partial class Animation : Behaviour
     {
         [NonSerialized] Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
-
-        public string lastPlayed { get; private set; }
-        public bool isPlaying => lastPlayed != null;
 
         public AnimationState this[string name]
         {
             get
             {
-                if (!m_States.TryGetValue(name, out AnimationState s)) m_States[name] = s = new AnimationState { name = name };
+                if (!m_States.TryGetValue(name, out AnimationState s)) m_States[name] = s = new AnimationState();
                 return s;
             }
         }
 
         public bool Play(string animation)
         {
-            lastPlayed = animation;
             AnimationState s = this[animation];
             s.time = 0;
             return true;
         }
-        public AnimationState PlayQueued(string animation) => PlayQueued(animation, QueueMode.CompleteOthers);
-        public AnimationState PlayQueued(string animation, QueueMode queue)
+        public AnimationState PlayQueued(string animation)
         {
             Play(animation);
             return this[animation];
         }
-        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) => PlayQueued(animation, queue);
-        public bool IsPlaying(string name) => lastPlayed == name;
-        public void Stop() => lastPlayed = null;
+        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) => PlayQueued(animation);
     }
 
     public partial class AudioSource : Behaviour
@@ -255,24 +188,17 @@ namespace UnityEngine
         [SerializeField] AudioClip m_Clip;
         [SerializeField] bool m_Loop;
         [SerializeField] float m_Volume = 1f;
-        [SerializeField] float m_Pitch = 1f;
         [SerializeField] float m_MinDistance = 1f;
         [SerializeField] bool m_PlayOnAwake = true;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
-        public float pitch { get => m_Pitch; set => m_Pitch = value; }
         public float minDistance { get => m_MinDistance; set => m_MinDistance = value; }
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
-        public bool isPlaying { get; private set; }
-        // For the host/tests: how many PlayOneShot calls this source got.
-        public int oneShotCount { get; private set; }
 
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void PlayOneShot(AudioClip clip) => oneShotCount++;
-        public void PlayOneShot(AudioClip clip, float volumeScale) => oneShotCount++;
+        public void Play() { }
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public partial class AudioListener : Behaviour
@@ -284,7 +210,6 @@ namespace UnityEngine
     {
         static int s_Level = 3;
         public static int GetQualityLevel() => s_Level;
-        public static void SetQualityLevel(int index) => s_Level = index;
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) => s_Level = index;
     }
 

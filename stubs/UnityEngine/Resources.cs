@@ -7,12 +7,10 @@ namespace UnityEngine
     {
         static Dictionary<string, Object> s_Assets = new Dictionary<string, Object>();
 
-        // Host hook: makes asset loadable as Resources.Load(path).
+        // Host hook: makes asset loadable as Resources.Load<T>(path).
         public static void Register(string path, Object asset) => s_Assets[path] = asset;
 
-        public static Object Load(string path) => s_Assets.TryGetValue(path, out Object o) && o ? o : null;
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
-        public static Object Load(string path, System.Type type) => type.IsInstanceOfType(Load(path)) ? Load(path) : null;
+        public static T Load<T>(string path) where T : Object => (s_Assets.TryGetValue(path, out Object o) && o ? o : null) as T;
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
     }
 }

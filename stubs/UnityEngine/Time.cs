@@ -3,19 +3,16 @@ namespace UnityEngine
 {
     public static partial class Time
     {
-        internal static double s_Time, s_FixedTime, s_Unscaled;
+        internal static double s_Time, s_FixedTime;
         internal static float s_Delta, s_UnscaledDelta;
         internal static int s_FrameCount;
         internal static bool s_InFixed;
 
         public static float time => (float)(s_InFixed ? s_FixedTime : s_Time);
         public static float deltaTime => s_InFixed ? fixedDeltaTime : s_Delta;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => (float)s_FixedTime;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float unscaledDeltaTime => s_UnscaledDelta;
-        public static float unscaledTime => (float)s_Unscaled;
-        public static float realtimeSinceStartup => (float)s_Unscaled;
         public static int frameCount => s_FrameCount;
     }
 }

@@ -5,13 +5,12 @@ namespace Prime31.ZestKit
 {
 	public enum EaseType { Linear, QuadIn, QuadOut, QuadInOut, CubicIn, CubicOut, CubicInOut }
 
-	public enum LoopType { None, RestartFromBeginning, PingPong }
+	public enum LoopType { None, PingPong }
 
 	public interface ITweenable
 	{
 		void start();
 		void stop(bool bringToCompletion = false);
-		bool isRunning();
 	}
 
 	public interface ITween<T> : ITweenable

@@ -1,4 +1,4 @@
-// Stand-in for ZestKit's tween clock and easing (Prime31.ZestKit): delay, ease, loops; shared by tweens and parties.
+// Stand-in for ZestKit's tween clock and easing (Prime31.ZestKit): ease, loops; shared by tweens and parties.
 using System;
 
 namespace Prime31.ZestKit
@@ -14,7 +14,7 @@ namespace Prime31.ZestKit
 
 	class Timing
 	{
-		public float duration, delay, delayBetweenLoops, elapsed;
+		public float duration, delayBetweenLoops, elapsed;
 		public EaseType ease = EaseType.Linear;
 		public LoopType loopType = LoopType.None;
 		public int loops = 1;
@@ -22,16 +22,15 @@ namespace Prime31.ZestKit
 		// Eased progress at the very end of the run: a ping-pong ends where it started.
 		public float End { get { return Ease(loopType == LoopType.PingPong ? 0f : 1f); } }
 
-		// Advances the clock; returns the eased progress to apply (null while waiting for the delay).
+		// Advances the clock; returns the eased progress to apply.
 		public float? Advance(float dt, out bool done)
 		{
 			elapsed += dt;
 			float cycle = loopType == LoopType.PingPong ? 2f * duration : duration;
 			int count = loopType == LoopType.None ? 1 : Math.Max(1, loops);
-			float t = elapsed - delay;
+			float t = elapsed;
 			done = t >= count * cycle + (count - 1) * delayBetweenLoops;
 			if (done) return End;
-			if (t < 0f) return null;
 			float inCycle = t % (cycle + delayBetweenLoops);
 			if (inCycle > cycle) inCycle = cycle;
 			float linear = duration > 0f ? inCycle / duration : 1f;

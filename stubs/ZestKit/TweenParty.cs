@@ -33,8 +33,6 @@ namespace Prime31.ZestKit
 			return this;
 		}
 
-		public bool isRunning() { return running; }
-
 		public void start()
 		{
 			if (running) return;

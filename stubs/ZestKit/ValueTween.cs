@@ -1,6 +1,5 @@
 // Stand-in for ZestKit's value tweens (Prime31.ZestKit): tweens one value of a target from its start value to `to`.
 using System;
-using UnityEngine;
 
 namespace Prime31.ZestKit
 {
@@ -28,8 +27,6 @@ namespace Prime31.ZestKit
 
 		public ITween<T> setEaseType(EaseType easeType) { timing.ease = easeType; return this; }
 		public ITween<T> setCompletionHandler(Action<ITween<T>> completionHandler) { this.completionHandler = completionHandler; return this; }
-
-		public bool isRunning() { return running; }
 
 		public void start()
 		{
