@@ -45,7 +45,7 @@ public class Host
         Object.DontDestroyOnLoad(new GameObject("EventSystem", typeof(Finger)));
         Engine.EndScene();
         RegisterPlayGames();
-        return Run(1);
+        return Capture(() => Run(1));
     }
 
     /// What the Play Console holds for the game: its achievements (the Database's) and the ET board, lowest best.
@@ -81,38 +81,32 @@ public class Host
         ((Action)method.CreateDelegate(typeof(Action)))();
     }
 
-    public string Run(int frames)
+    public void Run(int frames)
     {
-        var output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try
+        for (int i = 0; i < frames && !Engine.QuitRequested; i++)
         {
-            for (int i = 0; i < frames && !Engine.QuitRequested; i++)
-            {
-                Engine.Frame(FrameTime);
-                if (!fast)
-                    Thread.Sleep((int)(FrameTime * 1000));
-            }
+            Engine.Frame(FrameTime);
+            if (!fast)
+                Thread.Sleep((int)(FrameTime * 1000));
         }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return output.ToString();
     }
 
     /// One typed command; returns what it printed (the screen for "show", a native screen's list, ...).
     public string Do(string line)
     {
-        // What the game prints inside the command itself (a native screen opened by a click) comes first.
+        return Capture(() => Console.Write(Command(line)));
+    }
+
+    /// What the game prints meanwhile, in the order it prints it.
+    static string Capture(Action action)
+    {
         var said = new StringWriter();
         TextWriter console = Console.Out;
         Console.SetOut(said);
         try
         {
-            string more = Command(line);
-            return said + more;
+            action();
+            return said.ToString();
         }
         finally
         {
@@ -143,19 +137,20 @@ public class Host
                 });
             case "escape":
                 Input.PressKey(KeyCode.Escape);
-                return Run(1);
+                Run(1);
+                return "";
             case "gas":
             case "steer":
                 return Touch(() => Hold(words[0].ToLowerInvariant() == "gas" ? "gasPedal" : arg == "off" ? null : "steer" + arg, arg));
             case "wait":
-                return Run((int)Math.Ceiling(float.Parse(arg, CultureInfo.InvariantCulture) / FrameTime));
+                Run((int)Math.Ceiling(float.Parse(arg, CultureInfo.InvariantCulture) / FrameTime));
+                return "";
             case "until":
                 string[] u = arg.Split(' ');
                 int limit = (int)((u.Length > 1 ? float.Parse(u[1], CultureInfo.InvariantCulture) : 60f) / FrameTime);
-                var said = new StringBuilder();
                 for (int i = 0; i < limit && FindActive(u[0]) == null && !Quit; i++)
-                    said.Append(Run(1));
-                return said + (FindActive(u[0]) == null ? "timed out waiting for " + u[0] + "\n" : "");
+                    Run(1);
+                return FindActive(u[0]) == null ? "timed out waiting for " + u[0] + "\n" : "";
             case "show":
                 return Screen();
             case "select":
@@ -171,11 +166,13 @@ public class Host
             case "pick":
                 if (!Prime31.PlayGameServices.ChooseSnapshot(arg))
                     return "no saved game " + arg + " in a saved-games list\n";
-                return Run(1);
+                Run(1);
+                return "";
             case "newsave":
                 if (!Prime31.PlayGameServices.RequestNewSnapshot())
                     return "no saved-games list with a new-saved-game button\n";
-                return Run(1);
+                Run(1);
+                return "";
             case "quit":
                 Application.Quit();
                 return "";
@@ -207,10 +204,9 @@ public class Host
     /// Start of the objects made in the frame before.
     string Touch(Func<string> touch)
     {
-        string said = null;
-        Finger.touches.Enqueue(() => said = touch());
-        string frame = Run(1);
-        return said + frame;
+        Finger.touches.Enqueue(() => Console.Write(touch()));
+        Run(1);
+        return "";
     }
 
     /// What the screen shows: the active texts and labels, each with its object's name.

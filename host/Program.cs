@@ -33,7 +33,7 @@ static class Program
             else if (lines.IsCompleted)
                 break;
             else
-                Console.Write(host.Run(1));
+                host.Run(1);
         }
         host.Stop();
         return 0;

@@ -21,12 +21,10 @@ public sealed class Game : IDisposable
         Start();
     }
 
-    public string Started { get; private set; }
-
     void Start()
     {
         host = new Host(true);
-        Started = host.Start();
+        host.Start();
     }
 
     /// Quits as the player does and starts again on the same folders.

@@ -3,13 +3,43 @@ using System;
 
 namespace Prime31.ZestKit
 {
-	// What the runner and a TweenParty need from a tween.
-	interface ITicking : ITweenable
+	// What the runner and a TweenParty drive: a tween or a party on its own clock.
+	public abstract class Ticking : ITweenable
 	{
-		void Prepare();
-		void Apply(float t);
-		void Tick(float dt);
-		bool TargetDestroyed();
+		private protected readonly Timing timing = new Timing();
+		bool running;
+
+		internal abstract void Prepare();
+		internal abstract void Apply(float t);
+		internal abstract bool TargetDestroyed();
+		private protected virtual void Completed() { }
+
+		public void start()
+		{
+			if (running) return;
+			Prepare();
+			timing.elapsed = 0f;
+			running = true;
+			ZestKit.Add(this);
+		}
+
+		public void stop(bool bringToCompletion = false)
+		{
+			if (!running) return;
+			running = false;
+			ZestKit.Remove(this);
+			if (!bringToCompletion) return;
+			Apply(timing.End);
+			Completed();
+		}
+
+		internal void Tick(float dt)
+		{
+			bool done;
+			float? p = timing.Advance(dt, out done);
+			if (p.HasValue) Apply(p.Value);
+			if (done) stop(true);
+		}
 	}
 
 	class Timing

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 
 namespace Prime31.ZestKit
 {
-	public class TweenParty : ITweenable, ITicking
+	public class TweenParty : Ticking
 	{
-		readonly List<ITicking> tweens = new List<ITicking>();
-		readonly Timing timing = new Timing();
-		bool running;
+		readonly List<Ticking> tweens = new List<Ticking>();
 
 		public TweenParty(float duration)
 		{
@@ -16,7 +14,7 @@ namespace Prime31.ZestKit
 
 		public void addTween(ITweenable tween)
 		{
-			tweens.Add((ITicking)tween);
+			tweens.Add((Ticking)tween);
 		}
 
 		public TweenParty setEaseType(EaseType easeType)
@@ -33,40 +31,13 @@ namespace Prime31.ZestKit
 			return this;
 		}
 
-		public void start()
+		internal override void Prepare() { foreach (Ticking t in tweens) t.Prepare(); }
+
+		internal override void Apply(float t) { foreach (Ticking tw in tweens) tw.Apply(t); }
+
+		internal override bool TargetDestroyed()
 		{
-			if (running) return;
-			foreach (ITicking t in tweens) t.Prepare();
-			timing.elapsed = 0f;
-			running = true;
-			ZestKit.Add(this);
-		}
-
-		public void stop(bool bringToCompletion = false)
-		{
-			if (!running) return;
-			running = false;
-			ZestKit.Remove(this);
-			if (bringToCompletion) Apply(timing.End);
-		}
-
-		void Apply(float t) { foreach (ITicking tw in tweens) tw.Apply(t); }
-
-		void ITicking.Prepare() { foreach (ITicking t in tweens) t.Prepare(); }
-
-		void ITicking.Apply(float t) { Apply(t); }
-
-		void ITicking.Tick(float dt)
-		{
-			bool done;
-			float? p = timing.Advance(dt, out done);
-			if (p.HasValue) Apply(p.Value);
-			if (done) stop(true);
-		}
-
-		bool ITicking.TargetDestroyed()
-		{
-			foreach (ITicking t in tweens) if (t.TargetDestroyed()) return true;
+			foreach (Ticking t in tweens) if (t.TargetDestroyed()) return true;
 			return false;
 		}
 	}

@@ -3,17 +3,15 @@ using System;
 
 namespace Prime31.ZestKit
 {
-	class ValueTween<T> : ITween<T>, ITicking
+	class ValueTween<T> : Ticking, ITween<T>
 	{
 		readonly object target;
 		readonly Func<T> getter;
 		readonly Action<T> setter;
 		readonly Func<T, T, float, T> lerp;
 		readonly T to;
-		readonly Timing timing = new Timing();
 		T from;
 		Action<ITween<T>> completionHandler;
-		bool running;
 
 		public ValueTween(object target, Func<T> getter, Action<T> setter, Func<T, T, float, T> lerp, T to, float duration)
 		{
@@ -28,38 +26,16 @@ namespace Prime31.ZestKit
 		public ITween<T> setEaseType(EaseType easeType) { timing.ease = easeType; return this; }
 		public ITween<T> setCompletionHandler(Action<ITween<T>> completionHandler) { this.completionHandler = completionHandler; return this; }
 
-		public void start()
-		{
-			if (running) return;
-			Prepare();
-			timing.elapsed = 0f;
-			running = true;
-			ZestKit.Add(this);
-		}
+		internal override void Prepare() { from = getter(); }
 
-		public void stop(bool bringToCompletion = false)
+		internal override void Apply(float t) { setter(lerp(from, to, t)); }
+
+		private protected override void Completed()
 		{
-			if (!running) return;
-			running = false;
-			ZestKit.Remove(this);
-			if (!bringToCompletion) return;
-			Apply(timing.End);
 			if (completionHandler != null) completionHandler(this);
 		}
 
-		public void Prepare() { from = getter(); }
-
-		public void Apply(float t) { setter(lerp(from, to, t)); }
-
-		public void Tick(float dt)
-		{
-			bool done;
-			float? p = timing.Advance(dt, out done);
-			if (p.HasValue) Apply(p.Value);
-			if (done) stop(true);
-		}
-
-		public bool TargetDestroyed()
+		internal override bool TargetDestroyed()
 		{
 			UnityEngine.Object o = target as UnityEngine.Object;
 			return !ReferenceEquals(o, null) && o == null;

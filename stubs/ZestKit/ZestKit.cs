@@ -10,9 +10,9 @@ namespace Prime31.ZestKit
 		public static bool enableBabysitter;
 
 		static ZestKit runner;
-		static List<ITicking> active = new List<ITicking>();
+		static List<Ticking> active = new List<Ticking>();
 
-		internal static void Add(ITicking t)
+		internal static void Add(Ticking t)
 		{
 			if (runner == null)
 			{
@@ -23,14 +23,14 @@ namespace Prime31.ZestKit
 			if (!active.Contains(t)) active.Add(t);
 		}
 
-		internal static void Remove(ITicking t)
+		internal static void Remove(Ticking t)
 		{
 			active.Remove(t);
 		}
 
 		void Update()
 		{
-			foreach (ITicking t in active.ToArray())
+			foreach (Ticking t in active.ToArray())
 			{
 				if (!active.Contains(t)) continue;
 				if (enableBabysitter && t.TargetDestroyed()) { t.stop(false); continue; }
