@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Acceleration = 5 }
 
     public partial class Rigidbody : Component
     {
@@ -16,6 +16,8 @@ namespace UnityEngine
         [SerializeField] bool m_IsKinematic;
         [SerializeField] Vector3 m_CenterOfMass;
         Vector3 m_Velocity, m_AngularVelocity, m_Acceleration, m_AngularAcceleration;
+
+        bool? m_OnWheels;
 
         public Rigidbody() { s_Bodies.Add(this); }
 
@@ -28,30 +30,17 @@ namespace UnityEngine
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (m_IsKinematic) return;
-            switch (mode)
-            {
-                case ForceMode.Force: m_Acceleration += force / m_Mass; break;
-                case ForceMode.Acceleration: m_Acceleration += force; break;
-                case ForceMode.Impulse: m_Velocity += force / m_Mass; break;
-                case ForceMode.VelocityChange: m_Velocity += force; break;
-            }
+            if (!m_IsKinematic)
+                m_Acceleration += mode == ForceMode.Acceleration ? force : force / m_Mass;
         }
         public void AddRelativeForce(Vector3 force) => AddForce(transform.TransformDirection(force), ForceMode.Force);
 
         // Torque only changes angularVelocity (which scripts read back); the body is never rotated by it.
-        public void AddTorque(Vector3 torque, ForceMode mode)
+        public void AddRelativeTorque(float x, float y, float z)
         {
-            if (m_IsKinematic) return;
-            switch (mode)
-            {
-                case ForceMode.Force: m_AngularAcceleration += torque / m_Mass; break;
-                case ForceMode.Acceleration: m_AngularAcceleration += torque; break;
-                case ForceMode.Impulse: m_AngularVelocity += torque / m_Mass; break;
-                case ForceMode.VelocityChange: m_AngularVelocity += torque; break;
-            }
+            if (!m_IsKinematic)
+                m_AngularAcceleration += transform.TransformDirection(new Vector3(x, y, z)) / m_Mass;
         }
-        public void AddRelativeTorque(float x, float y, float z) => AddTorque(transform.TransformDirection(new Vector3(x, y, z)), ForceMode.Force);
 
         public Vector3 GetPointVelocity(Vector3 worldPoint) => m_Velocity;
 
@@ -69,7 +58,8 @@ namespace UnityEngine
                     v.y = 0;
                     // Tyres grip: a body standing on grounded wheels does not slide sideways.
                     Transform t = rb.m_GameObject.m_Transform;
-                    if (rb.m_GameObject.GetComponentInChildren<WheelCollider>() != null)
+                    rb.m_OnWheels ??= rb.m_GameObject.GetComponentInChildren<WheelCollider>() != null;
+                    if (rb.m_OnWheels.Value)
                         v -= t.right * Vector3.Dot(v, t.right);
                     rb.m_Velocity = v;
                     rb.m_AngularVelocity = (rb.m_AngularVelocity + rb.m_AngularAcceleration * dt) * Mathf.Clamp01(1f - rb.m_AngularDrag * dt);
