@@ -17,7 +17,7 @@ namespace UnityEngine
         internal static List<MonoBehaviour> s_StartQueue = new List<MonoBehaviour>();
         internal static List<Coroutine> s_Coroutines = new List<Coroutine>();
         internal static List<Coroutine> s_FixedWaiters = new List<Coroutine>();
-        internal static List<(Object obj, float time)> s_PendingDestroy = new List<(Object, float)>();
+        internal static List<Object> s_PendingDestroy = new List<Object>();
         internal static List<GameObject> s_Pending = new List<GameObject>();
         internal static int s_Suspend;
         internal static string s_PendingLevel;
@@ -42,8 +42,8 @@ namespace UnityEngine
         public static GameObject[] AllSceneObjects() =>
             s_GameObjects.FindAll(go => !go.m_Destroyed && go.m_Transform.m_Parent == null).ToArray();
 
-        // Sends a message (e.g. "OnApplicationPause", true) to every MonoBehaviour on an active scene object.
-        public static void Broadcast(string methodName, object value = null)
+        // Sends a message to every MonoBehaviour on an active scene object.
+        internal static void Broadcast(string methodName, object value = null)
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy)
@@ -121,9 +121,9 @@ namespace UnityEngine
             // (6) end of frame
             if (s_PendingDestroy.Count > 0)
             {
-                var due = s_PendingDestroy.FindAll(d => d.time <= Time.time);
-                s_PendingDestroy.RemoveAll(d => d.time <= Time.time);
-                foreach (var d in due) DestroyNow(d.obj);
+                Object[] due = s_PendingDestroy.ToArray();
+                s_PendingDestroy.Clear();
+                foreach (Object o in due) DestroyNow(o);
             }
             if (s_PendingLevel != null) LoadLevelNow();
             Input.EndFrame();

@@ -35,7 +35,7 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             if (IsNull(obj)) return;
-            Engine.s_PendingDestroy.Add((obj, Time.time));
+            Engine.s_PendingDestroy.Add(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
