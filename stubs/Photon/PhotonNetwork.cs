@@ -14,7 +14,7 @@ public enum ConnectionState { Disconnected, Connecting, Connected, Disconnecting
 
 public enum ClientState { Uninitialized, PeerCreated, ConnectingToMasterserver, ConnectedToMaster, Joining, Joined, Leaving, Disconnecting, Disconnected }
 
-public enum PhotonTargets { Others, MasterClient, OthersBuffered }
+public enum PhotonTargets { Others, OthersBuffered }
 
 public static class PhotonNetwork
 {
@@ -144,15 +144,7 @@ public static class PhotonNetwork
             Debug.LogWarning("RPC " + methodName + " not sent: not in a room");
             return;
         }
-        JsonObject o = PhotonRelayClient.RpcMessage(view.viewID, methodName, target, parameters);
-        bool toMaster = target == PhotonTargets.MasterClient;
-        if (!toMaster || !isMasterClient) client.Send(o);
-        if (toMaster ? isMasterClient : target != PhotonTargets.Others && target != PhotonTargets.OthersBuffered)
-        {
-            JsonObject self = (JsonObject)JsonNode.Parse(o.ToJsonString());
-            self["actor"] = localPlayer.ID;
-            Queue(self);
-        }
+        client.Send(PhotonRelayClient.RpcMessage(view.viewID, methodName, target, parameters));
     }
 
     internal static void SetRoomOpen(bool open)

@@ -179,12 +179,8 @@ public class PhotonRelay
                 if (room == null) break;
                 string line = Stamp(c, o);
                 string to = (string)o["to"] ?? "OthersBuffered";
-                if (to == "MasterClient")
-                {
-                    if (room.members[0] != c) Send(room.members[0], line);
-                }
-                else ToOthers(c, line);
-                if (to.EndsWith("Buffered") || to.EndsWith("BufferedViaServer")) room.buffer.Add(new KeyValuePair<int, string>(c.actor, line));
+                ToOthers(c, line);
+                if (to.EndsWith("Buffered")) room.buffer.Add(new KeyValuePair<int, string>(c.actor, line));
                 break;
         }
     }
