@@ -131,7 +131,7 @@ public class Host
                         return "no " + arg + " on the screen\n";
                     if (ui != null && ui.interactable && ui.enabled)
                         ui.onClick.Invoke();
-                    else if (ui == null && (button.GetComponent<Collider>() is not Collider touch || touch.enabled))
+                    else if (ui == null && TakesTouches(button))
                         button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
                     return "";
                 });
@@ -220,7 +220,7 @@ public class Host
             {
                 string text = c is TMPro.TMP_Text tmp && tmp.alpha > 0 ? tmp.text : c is UILabel label && label.alpha > 0 ? label.text : c is UnityEngine.UI.Text t ? t.text
                     : c is UISprite sprite && sprite.alpha > 0 && !string.IsNullOrEmpty(sprite.spriteName) ? "[" + sprite.spriteName + "]" : null;
-                if (c is UnityEngine.UI.Button b && b.interactable || c is Clickable && (c.GetComponent<Collider>() is not Collider touch || touch.enabled))
+                if (c is UnityEngine.UI.Button b && b.interactable || c is Clickable && TakesTouches(c.gameObject))
                     buttons.Append(' ').Append(c.gameObject.name);
                 if (c is Camera cam && cam.enabled)
                     cameras.Append(' ').Append(c.gameObject.name);
@@ -228,6 +228,12 @@ public class Host
                     sb.Append(c.gameObject.name).Append(": ").Append(text.Replace("\n", " | ")).Append('\n');
             }
         return sb.Append("camera:").Append(cameras).Append("\nbuttons:").Append(buttons).Append('\n').ToString();
+    }
+
+    /// An NGUI widget takes touches unless its collider is switched off.
+    static bool TakesTouches(GameObject widget)
+    {
+        return widget.GetComponent<Collider>() is not Collider touch || touch.enabled;
     }
 
     /// An active object by its name, or by the end of its path where names repeat ("items4/button").
