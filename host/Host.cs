@@ -18,6 +18,8 @@ public class Host
     readonly bool fast;
     SceneBuilder scene;
     static bool ranBefore;
+    float touchPressure = 1f;
+    int pedalFinger = -1;
 
     public Host(bool fast)
     {
@@ -35,6 +37,10 @@ public class Host
         string[] size = (Environment.GetEnvironmentVariable("SCREEN_SIZE") ?? "").Split('x');  // the phone's screen, "1024x768"
         if (size.Length == 2)
             (UnityEngine.Screen.width, UnityEngine.Screen.height) = (int.Parse(size[0]), int.Parse(size[1]));
+        string pressure = Environment.GetEnvironmentVariable("TOUCH_PRESSURE");  // how hard the player presses, "0.2"
+        Input.touchPressureSupported = pressure != null;
+        if (pressure != null)
+            touchPressure = float.Parse(pressure, CultureInfo.InvariantCulture);
         scene = new SceneBuilder(Path.Combine(AppContext.BaseDirectory, "scene.json"));
         scene.BuildAssets();
         Engine.BuildIndex = new Dictionary<string, int> { { "menu", 0 }, { "game", 3 } };
@@ -155,11 +161,15 @@ public class Host
                 return Screen();
             case "select":
                 string[] s = arg.Split(' ', 2);
+                if (s.Length < 2)
+                    return "select LIST ITEM\n";
                 return Touch(() =>
                 {
                     UIPopupList list = FindActive(s[0])?.GetComponent<UIPopupList>();
                     if (list == null)
                         return "no list " + s[0] + " on the screen\n";
+                    if (!list.items.Contains(s[1]))
+                        return "no item " + s[1] + " in " + s[0] + "\n";
                     list.selection = s[1];
                     return "";
                 });
@@ -187,8 +197,13 @@ public class Host
         VehicleInputMenu input = Object.FindObjectOfType<VehicleInputMenu>();
         if (input == null || control != null && FindActive(control) == null)
             return "no " + (control ?? "steering") + " on the screen\n";
+        if (control == "gasPedal")
+            Input.TouchUp(pedalFinger);
         if (control == "gasPedal" && how == "on")
+        {
+            pedalFinger = Input.TouchDown(touchPressure);
             input.OnPedalDown();
+        }
         else if (control == "gasPedal")
             input.OnPedalUp();
         else if (how == "left")

@@ -13,6 +13,7 @@ public class VehicleInputMenu : Welmenia.Menu
     public float touchSteerValue = 1f;
 
     private bool pedalDown;
+    private int pedalFinger = -1;
 
     vehicleControllerScript controller
     {
@@ -32,6 +33,12 @@ public class VehicleInputMenu : Welmenia.Menu
     public void OnPedalDown()
     {
         pedalDown = true;
+        // The pedal is pressed in the frame its finger touches the screen.
+        for (int i = 0; i < Input.touchCount; i++)
+        {
+            if (Input.GetTouch(i).phase == TouchPhase.Began)
+                pedalFinger = Input.GetTouch(i).fingerId;
+        }
         SetThrottle(pedalValue);
     }
 
@@ -58,14 +65,19 @@ public class VehicleInputMenu : Welmenia.Menu
 
     /// <summary>
     /// Full throttle, unless the device reports touch pressure and the pressure option is on: then
-    /// the throttle follows the pressure, scaled by the option's multiplier. A plain touch has
-    /// pressure 1.
+    /// the throttle follows the pressure of the pedal's finger, scaled by the option's multiplier.
     /// </summary>
     private float pedalValue
     {
         get
         {
             float pressure = 1f;
+            for (int i = 0; i < Input.touchCount; i++)
+            {
+                Touch touch = Input.GetTouch(i);
+                if (touch.fingerId == pedalFinger)
+                    pressure = touch.pressure / touch.maximumPossiblePressure;
+            }
             UIOptionsMenu options = UIManager.Instance.optionsMenu;
             if (Input.touchPressureSupported && options.touchPressurePercent != 0)
                 return Mathf.Clamp01(pressure * options.pedalTouchPressureMultiplier);

@@ -70,7 +70,7 @@ public sealed class Game : IDisposable
     }
 
     /// The player's green lamp on the tree: lane 1 is the tree's second side.
-    string Green => Manager.player.laneId == 1 ? "_flareP2green0" : "_flareP1green0";
+    public string Green => Manager.player.laneId == 1 ? "_flareP2green0" : "_flareP1green0";
 
     public void Dispose()
     {

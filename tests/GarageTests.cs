@@ -9,6 +9,10 @@ public class GarageTests
 
     static Color PipColor(int i) => EnginePips[i].GetComponent<Image>().color;
 
+    static bool IsGreen(Color c) => c.g > 0.5f && c.r < 0.5f;
+
+    static bool IsRed(Color c) => c.r > 0.5f && c.g < 0.5f;
+
     static string CarTexture(Renderer part) => part.materials[0].GetTexture("_Decal")?.name;
 
     [Fact]
@@ -30,8 +34,13 @@ public class GarageTests
         Assert.Equal("SELECTED", game.Text("buyBtnText"));
         Assert.Equal(EnginePips[0].activePurchasedColor, PipColor(1));
         Assert.Equal(EnginePips[0].inactiveColor, PipColor(2));
+        TMPro.TextMeshProUGUI stat = UIManager.Instance.garageMenu.upgradesMenu.statsbars.upgrades[0].flavorText;
         game.Do("press nextBtn");
-        Assert.Equal(EnginePips[0].previewColor[1], PipColor(2));
+        Assert.True(IsGreen(PipColor(2)) && IsGreen(stat.color));
+        Assert.Contains("improvement icon", stat.text);
+        game.Do("press prevBtn", "press prevBtn");
+        Assert.True(IsRed(PipColor(1)) && IsRed(stat.color));
+        Assert.Contains("reduction icon", stat.text);
 
         game.Do("press backBtn");
         Assert.True(game.Shows("singlePlayerBtn"));

@@ -40,7 +40,7 @@ public class OptionsTests
     }
 
     [Fact]
-    public void SensitivityStopsAt150And50AndPedalPressureNeedsTouchPressure()
+    public void SensitivityStopsAt150And50AndSurvivesARestart()
     {
         using var game = new Game();
         game.Do("wait 1", "press optionsBtn");
@@ -52,26 +52,64 @@ public class OptionsTests
         game.Do(Times(120, "press sensitivityMinusBtn"));
         Assert.Equal("50%", game.Text("sensitivityLabel"));
         Assert.Equal(0.5f, Game.Manager.SteeringSensitivity);
-
-        // No touch pressure on this phone: the pedal pressure reads OFF and its buttons do nothing.
-        Assert.Equal("OFF", game.Text("pedalPressurePercentLabel"));
-        game.Do("press pedalPressurePlusCol");
-        Assert.Equal(50, UIManager.Instance.optionsMenu.touchPressurePercent);
         game.Do("press optionsBackBtn");
 
         game.Restart();
         game.Do("wait 1", "press optionsBtn");
         Assert.Equal("50%", game.Text("sensitivityLabel"));
-        game.Do("press optionsBackBtn");
+    }
 
-        // A phone with touch pressure: past 100% the pressure wraps to OFF, and below OFF back to 100%.
-        Input.touchPressureSupported = true;
+    /// The pedal pressure stepped up on the options screen, then a race: the throttle with the pedal held, and the ET.
+    static (float, float) RaceAfterPressureSteps(Game game, int steps)
+    {
         game.Do("press optionsBtn");
-        Assert.Equal("50%", game.Text("pedalPressurePercentLabel"));
-        game.Do(Times(51, "press pedalPressurePlusCol"));
-        Assert.Equal("OFF", game.Text("pedalPressurePercentLabel"));
-        game.Do("press pedalPressureMinusCol");
-        Assert.Equal("100%", game.Text("pedalPressurePercentLabel"));
+        game.Do(Times(steps, "press pedalPressurePlusCol"));
+        game.Do("press optionsBackBtn");
+        game.StartRace();
+        game.Do("press tapToContinueBtn", "until gasPedal 5", "gas on", "wait 1.5");
+        float throttle = Game.Manager.player.controller.throttle;
+        game.Do("gas off", "until " + game.Green + " 30", "gas on", "wait 15", "gas off");
+        float et = Game.Manager.player.ET;
+        game.Do("press tapToContinueBtn", "wait 1", "press backBtn", "press leaveBtn", "wait 2");
+        return (throttle, et);
+    }
+
+    [Fact]
+    public void ThePedalFollowsTheFingersPressureTimesTheSettingOnlyOnAPhoneWithTouchPressure()
+    {
+        using (var game = new Game())
+        {
+            game.Do("wait 1", "press optionsBtn", "press pedalPressurePlusCol");
+            Assert.Equal("OFF", game.Text("pedalPressurePercentLabel"));
+            Assert.Equal(50, UIManager.Instance.optionsMenu.touchPressurePercent);
+            game.Do("press optionsBackBtn");
+            game.StartRace();
+            game.Do("press tapToContinueBtn", "until gasPedal 5", "gas on", "wait 0.5");
+            Assert.Equal(1f, Game.Manager.player.controller.throttle);
+        }
+
+        Environment.SetEnvironmentVariable("TOUCH_PRESSURE", "0.2");
+        try
+        {
+            using var game = new Game();
+            game.Do("wait 1");
+            (float throttle, float et) half = RaceAfterPressureSteps(game, 0);
+            Assert.Equal(0.7f, half.throttle, 3);
+            (float throttle, float et) full = RaceAfterPressureSteps(game, 50);
+            Assert.Equal(0.2f, full.throttle, 3);
+            (float throttle, float et) off = RaceAfterPressureSteps(game, 1);
+            Assert.Equal(1f, off.throttle);
+            Assert.True(off.et < half.et && half.et < full.et);
+
+            game.Do("press optionsBtn");
+            Assert.Equal("OFF", game.Text("pedalPressurePercentLabel"));
+            game.Do("press pedalPressureMinusCol");
+            Assert.Equal("100%", game.Text("pedalPressurePercentLabel"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TOUCH_PRESSURE", null);
+        }
     }
 
     [Fact]
@@ -80,6 +118,9 @@ public class OptionsTests
         using var game = new Game();
         game.Do("wait 1", "press optionsBtn", "wait 0.1");
         Assert.Equal(new[] { "English", "Deutsch", "Francais" }, UnityEngine.Object.FindObjectOfType<UIPopupList>().items);
+        Assert.Equal("English", game.Text("languageLabel"));
+        Assert.Equal("no item Klingon in languageList\n", game.Do("select languageList Klingon"));
+        Assert.Equal("select LIST ITEM\n", game.Do("select languageList"));
         Assert.Equal("English", game.Text("languageLabel"));
         game.Do("select languageList Deutsch", "press optionsBackBtn");
         Assert.Equal("Deutsch", Localization.instance.currentLanguage);
