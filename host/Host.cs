@@ -198,14 +198,16 @@ public class Host
         if (input == null || control != null && FindActive(control) == null)
             return "no " + (control ?? "steering") + " on the screen\n";
         if (control == "gasPedal")
-            Input.TouchUp(pedalFinger);
-        if (control == "gasPedal" && how == "on")
         {
-            pedalFinger = Input.TouchDown(touchPressure);
-            input.OnPedalDown();
+            Input.TouchUp(pedalFinger);
+            if (how == "on")
+            {
+                pedalFinger = Input.TouchDown(touchPressure);
+                input.OnPedalDown();
+            }
+            else
+                input.OnPedalUp();
         }
-        else if (control == "gasPedal")
-            input.OnPedalUp();
         else if (how == "left")
             input.OnSteerLeftDown();
         else if (how == "right")

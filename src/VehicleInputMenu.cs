@@ -71,6 +71,9 @@ public class VehicleInputMenu : Welmenia.Menu
     {
         get
         {
+            UIOptionsMenu options = UIManager.Instance.optionsMenu;
+            if (!Input.touchPressureSupported || options.touchPressurePercent == 0)
+                return 1f;
             float pressure = 1f;
             for (int i = 0; i < Input.touchCount; i++)
             {
@@ -78,10 +81,7 @@ public class VehicleInputMenu : Welmenia.Menu
                 if (touch.fingerId == pedalFinger)
                     pressure = touch.pressure / touch.maximumPossiblePressure;
             }
-            UIOptionsMenu options = UIManager.Instance.optionsMenu;
-            if (Input.touchPressureSupported && options.touchPressurePercent != 0)
-                return Mathf.Clamp01(pressure * options.pedalTouchPressureMultiplier);
-            return 1f;
+            return Mathf.Clamp01(pressure * options.pedalTouchPressureMultiplier);
         }
     }
 
