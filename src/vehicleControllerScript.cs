@@ -661,7 +661,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
             {
                 rotationalForce = 0f;
             }
-            force = throttle * enginePower * r.mass;
+            force = Mathf.Sign (throttle) * enginePower * r.mass;
             force = Mathf.Abs (force);
             Vector3 rndImpulse = randomSeed;
             // The kick never lifts the car, and it only ever pushes forward on Z.

@@ -59,19 +59,19 @@ public class OptionsTests
         Assert.Equal("50%", game.Text("sensitivityLabel"));
     }
 
-    /// The pedal pressure stepped up on the options screen, then a race: the throttle with the pedal held, and the ET.
-    static (float, float) RaceAfterPressureSteps(Game game, int steps)
+    /// The pedal pressure stepped up on the options screen, then a race: the throttle and the burnout bar after 2 s of the pedal.
+    static (float, string) RaceAfterPressureSteps(Game game, int steps)
     {
         game.Do("press optionsBtn");
         game.Do(Times(steps, "press pedalPressurePlusCol"));
         game.Do("press optionsBackBtn");
         game.StartRace();
-        game.Do("press tapToContinueBtn", "until gasPedal 5", "gas on", "wait 1.5");
+        game.Do("press tapToContinueBtn", "until gasPedal 5", "gas on", "wait 2");
         float throttle = Game.Manager.player.controller.throttle;
+        string burnout = game.Text("burnoutPercent");
         game.Do("gas off", "until " + game.Green + " 30", "gas on", "wait 15", "gas off");
-        float et = Game.Manager.player.ET;
         game.Do("press tapToContinueBtn", "wait 1", "press backBtn", "press leaveBtn", "wait 2");
-        return (throttle, et);
+        return (throttle, burnout);
     }
 
     [Fact]
@@ -93,13 +93,15 @@ public class OptionsTests
         {
             using var game = new Game();
             game.Do("wait 1");
-            (float throttle, float et) half = RaceAfterPressureSteps(game, 0);
+            (float throttle, string burnout) half = RaceAfterPressureSteps(game, 0);
             Assert.Equal(0.7f, half.throttle, 3);
-            (float throttle, float et) full = RaceAfterPressureSteps(game, 50);
+            Assert.Equal("113%", half.burnout);
+            (float throttle, string burnout) full = RaceAfterPressureSteps(game, 50);
             Assert.Equal(0.2f, full.throttle, 3);
-            (float throttle, float et) off = RaceAfterPressureSteps(game, 1);
+            Assert.Equal("50%", full.burnout);
+            (float throttle, string burnout) off = RaceAfterPressureSteps(game, 1);
             Assert.Equal(1f, off.throttle);
-            Assert.True(off.et < half.et && half.et < full.et);
+            Assert.Equal("125%", off.burnout);
 
             game.Do("press optionsBtn");
             Assert.Equal("OFF", game.Text("pedalPressurePercentLabel"));
