@@ -61,10 +61,12 @@ public class CAM_SmoothFollow : MonoBehaviour
         else
             lag -= 2 * Time.deltaTime;
 
-        // Lag builds at 2 per second under throttle, never goes below 0, and drops to 0 outside
-        // racing or below speed 1.
+        // Lag builds at 2 per second under throttle up to 1, never goes below 0, and drops to 0
+        // outside racing or below speed 1.
         if (lag < 0 || GameManager.Instance.gameState != GameMode.racing || GameManager.Instance.player.controller.currentSpeed < 1)
             lag = 0;
+        if (lag > 1)
+            lag = 1;
 
         // Lerp and Slerp clamp the fraction to 1, so from lag 0.95 the camera jumps straight to
         // the target; at lag 0.5 it covers 55% of the gap per frame.

@@ -901,6 +901,7 @@ public class GameManager : Photon.MonoBehaviour
         ui.SetBurnoutBar(0);
         player.hasWon = false;
         player.isDisqualified = false;
+        DNFcountdown = false;
         raceAccepted = false;
         opponentAccepted = false;
         networkPlayer.ET = 0;
@@ -1165,6 +1166,10 @@ public class GameManager : Photon.MonoBehaviour
                        {
                     Debug.Log("WARNING: BOTH ETs ARE THE SAME!");
                 var tieBreakerDelay = Random.Range(0.001f, 0.005f);
+                // Both clients break the tie against the same player, the one who is not the
+                // master client, or each would add the delay to the other and both would win.
+                if (!PhotonNetwork.isMasterClient)
+                    tieBreakerDelay = -tieBreakerDelay;
                 Debug.Log("****ET's are the same. Locally adding " + tieBreakerDelay.ToString("0.000f") + "to network-player");
 
                 networkPlayer.ET += tieBreakerDelay;

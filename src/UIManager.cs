@@ -1068,9 +1068,7 @@ public class UIManager : MonoBehaviour
 		//after countdown, simulate that we clicked accept
 		setFeedback(" ");
 		
-		// Calls the same GameManager entry as acceptBTN, but this path does not hide the accept
-		// buttons or show "WAITING".
-		m.youAcceptedRace();
+		acceptBTN();
 
 	}
 

@@ -10,12 +10,10 @@ public class UpgradePip : MonoBehaviour
     public Color inactivePurchasedColor = new Color(0.6f, 0.6f, 0.6f, 1f);
     public Color activePurchasedColor = Color.white;
     /// <summary>
-    /// [0] is the IMPROVEMENT colour and [1] the REDUCTION colour. UpgradeStatBar gives REDUCTION to
-    /// the pips that a dearer preview adds and IMPROVEMENT to those that a cheaper one takes away,
-    /// and without moreIsBetter colours a gain in its stat text with [1]: so [0] is red (a loss)
-    /// and [1] green (a gain). Keep at least two entries.
+    /// [0] is the IMPROVEMENT colour (green) and [1] the REDUCTION colour (red). Keep at least two
+    /// entries.
     /// </summary>
-    public Color[] previewColor = new Color[] { new Color(0.9f, 0.2f, 0.2f, 1f), new Color(0.2f, 0.9f, 0.2f, 1f) };
+    public Color[] previewColor = new Color[] { new Color(0.2f, 0.9f, 0.2f, 1f), new Color(0.9f, 0.2f, 0.2f, 1f) };
 
     Image cachedImage;
     Image image

@@ -94,17 +94,17 @@ public class UpgradeStatBar : MonoBehaviour
             }
             
             // These rules override INACTIVEPURCHASED. With stage 4 and selectedStage 2, pips 0-2
-            // are ACTIVEPURCHASED and 3-4 are IMPROVEMENT. With stage 2 and selectedStage 4, pips
-            // 3-4 are REDUCTION.
+            // are ACTIVEPURCHASED and 3-4 are REDUCTION. With stage 2 and selectedStage 4, pips
+            // 3-4 are IMPROVEMENT.
             if (i < stage + 1)
             {
                 if (i > selectedStage)
-                    mode = UpgradePip.MODE.IMPROVEMENT;
+                    mode = UpgradePip.MODE.REDUCTION;
                 else
                     mode = UpgradePip.MODE.ACTIVEPURCHASED;
             }
             else if (i < selectedStage + 1)
-                mode = UpgradePip.MODE.REDUCTION;
+                mode = UpgradePip.MODE.IMPROVEMENT;
 
             pips[i].SetMode(mode);
         }

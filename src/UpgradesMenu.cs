@@ -152,9 +152,6 @@ public class UpgradesMenu : Welmenia.Menu
     /// </summary>
     public override void Close()
     {
-        foreach (Button btn in garage.navBtns)
-            btn.interactable = true;
-
         // reset garagedisplay
         GameManager.Instance.spawnUpgrades_localPlayer(GameManager.Instance.player.upgradeStages);
 
@@ -162,6 +159,9 @@ public class UpgradesMenu : Welmenia.Menu
         // stages just above.
         ResetSelection();
         Refresh();
+
+        foreach (Button btn in garage.navBtns)
+            btn.interactable = true;
 
         base.Close();
     }

@@ -92,9 +92,8 @@ public class camController : MonoBehaviour {
     /// The store camera is enabled only if not already active, then moved to the requested view.
     /// </summary>
     public void activeStoreCam(int camID) {
-        deactiveAllCams();
-
         if (!storeCam.gameObject.activeInHierarchy) {
+            deactiveAllCams();
             NGUITools.SetActive(storeCam.gameObject, true);
 
             foreach(GameObject cam in drivingCams)

@@ -574,21 +574,6 @@ public class vehicleControllerScript : Photon.MonoBehaviour
                         }
                     }
                 }
-                else
-                {
-                    if (wheel.steerWheel)
-                    {
-                        wheel.wheelVelo *= 0.9f;
-                    }
-                    else
-                    {
-                        wheel.wheelVelo *= 0.9f * (1f - throttle);
-                    }
-                    if ((bool)skidmarks)
-                    {
-                        wheel.lastSkidmark = -1;
-                    }
-                }
                 // Wheel graphics only steer and spin while their collider touches the ground.
                 if (wheel.steerWheel)
                 {
@@ -608,6 +593,21 @@ public class vehicleControllerScript : Photon.MonoBehaviour
                         // 5100 degrees per second.
                         wheel.tireGraphic.Rotate (Vector3.right * (80f / wheelRadius) * UnityEngine.Time.deltaTime * Mathf.Rad2Deg);
                     }
+                }
+            }
+            else
+            {
+                if (wheel.steerWheel)
+                {
+                    wheel.wheelVelo *= 0.9f;
+                }
+                else
+                {
+                    wheel.wheelVelo *= 0.9f * (1f - throttle);
+                }
+                if ((bool)skidmarks)
+                {
+                    wheel.lastSkidmark = -1;
                 }
             }
         }

@@ -55,4 +55,15 @@ public class CameraTests
             Assert.True(LooksAtTheCar(cams.storeCam.transform), tab);
         }
     }
+
+    [Fact]
+    public void OnAHeldThrottleTheFollowCameraLeadsItsPointByAFifthOfAMetreAtMost()
+    {
+        using var game = new Game();
+        game.StartRace();
+        game.Do("press tapToContinueBtn", "until gasPedal 5", "gas on", "wait 1.5", "gas off", "until " + game.Green + " 30", "gas on", "wait 3");
+        Assert.Equal(GameMode.racing, Game.Manager.gameState);
+        CAM_SmoothFollow cam = Game.Manager.cam.smoothFollowCam;
+        Assert.InRange(cam.transform.position.z - cam.target.position.z, 0.1f, 0.201f);
+    }
 }

@@ -37,9 +37,12 @@ public class GarageTests
         TMPro.TextMeshProUGUI stat = UIManager.Instance.garageMenu.upgradesMenu.statsbars.upgrades[0].flavorText;
         game.Do("press nextBtn");
         Assert.True(IsGreen(PipColor(2)) && IsGreen(stat.color));
+        // A gained pip shows the improvement mode's colour, a lost one the reduction mode's.
+        Assert.Equal(EnginePips[2].previewColor[0], PipColor(2));
         Assert.Contains("improvement icon", stat.text);
         game.Do("press prevBtn", "press prevBtn");
         Assert.True(IsRed(PipColor(1)) && IsRed(stat.color));
+        Assert.Equal(EnginePips[1].previewColor[1], PipColor(1));
         Assert.Contains("reduction icon", stat.text);
 
         game.Do("press backBtn");

@@ -52,14 +52,17 @@ public class MultiplayerTests : IDisposable
         return init;
     }
 
-    /// Accept, burnout, both staged, launch on green.
-    static void Launch(Game game, PhotonRelayClient peer)
+    /// Accept, burnout, both staged, launch on green (or stay off the gas).
+    static void Launch(Game game, PhotonRelayClient peer, bool gas = true)
     {
         game.Do("press acceptBtn", "until gasPedal 10", "gas on", "wait 1.5", "gas off");
         peer.Rpc(1, "updateNetworkPlayerState", PhotonTargets.OthersBuffered, (int)GameMode.prestaged);
         peer.Rpc(1, "updateNetworkPlayerState", PhotonTargets.OthersBuffered, (int)GameMode.staged);
         Until(game, () => Game.Manager.networkPlayerState == GameMode.staged, "the opponent staged");
-        game.Do("until _flareP1green0 30", "gas on");
+        game.Do("until _flareP1green0 30");
+        if (!gas)
+            return;
+        game.Do("gas on");
         Assert.Equal(GameMode.racing, Game.Manager.gameState);
     }
 
@@ -131,6 +134,26 @@ public class MultiplayerTests : IDisposable
         Assert.True(m.player.hasWon);
         Assert.Equal(m.prizeWin_MP[m.getBestTrackUnlocked()], (int)m.credits);
         Assert.Equal(1, m.player.wins_MP);
+    }
+
+    [Fact]
+    public void APlayerWhoStaysOffTheGasAfterTheOpponentFinishedIsOutInEveryRace()
+    {
+        using var game = new Game();
+        GameManager m = Game.Manager;
+        game.Do("wait 1", "press multiplayerBtn");
+        for (int race = 0; race < 2; race++)
+        {
+            var peer = new PhotonRelayClient();
+            Opponent(game, peer);
+            Launch(game, peer, gas: false);
+            peer.Rpc(1, "networkPlayerFinishRace", PhotonTargets.OthersBuffered, 4.0f, 0.1f, 200f, false);
+            Until(game, () => m.networkPlayerState == GameMode.finished, "the opponent's finish");
+            game.Do("wait 6");
+            Assert.True(m.player.isDisqualified, "race " + race);
+            game.Do("press backBtn", "press leaveBtn", "wait 2", "press multiplayerBtn");
+            peer.Close();
+        }
     }
 
     [Fact]

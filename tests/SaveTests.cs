@@ -165,4 +165,21 @@ public class SaveTests
         Assert.Contains("Unexpected type in saved game data", errors.ToString());
         Assert.Equal(150, (int)Game.Manager.credits);
     }
+
+    [Fact]
+    public void ANewSavedGameAskedForBeforeAnyRaceHoldsTheGameAndTakesTheLaterSaves()
+    {
+        using var game = new Game();
+        game.Do("wait 1");
+        Game.Manager.credits = 5000;
+        Assert.Empty(SavedGames(game));
+        game.Do("newsave", "wait 0.2", "press closeGameServicesBtn", "wait 1",
+            "press garageBtn", "press engineBtn", "press nextBtn", "press buyButton", "press okButton", "press backBtn", "wait 1");
+        Game.Manager.credits = 0;
+
+        string name = Assert.Single(SavedGames(game));
+        game.Do("pick " + name, "wait 0.2");
+        Assert.Equal(4000, (int)Game.Manager.credits);
+        Assert.Equal(1, Game.Manager.player.upgradeStages[0]);
+    }
 }

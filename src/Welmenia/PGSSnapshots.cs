@@ -92,8 +92,11 @@ namespace Welmenia
 			Debug.Log( "User requested new save snapshot..." );
 			
 			// A new GUID gives the snapshot a name no existing one uses. It is stored before Save,
-			// so this and later saves go to it.
+			// so this and later saves go to it; cloud saving is switched on and the saving cache
+			// filled first, so the new snapshot holds the game and later hard saves upload too.
 			currentSnapshotName = Guid.NewGuid ().ToString ();
+			SaveSystem.EnableCloudSaving ();
+			SaveSystem.SoftSave ();
 			Save ();
 		}
 		

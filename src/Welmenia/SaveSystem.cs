@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Text;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters.Binary;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -138,8 +139,9 @@ public static class SaveSystem {
 		ObscuredPrefs.SetFloat(key, value);
 		
 		if(cloudSaveEnabled){
-			// "R" round-trips, so float.Parse in GetFloat gets back the same value.
-			string convertedValue = value.ToString("R");
+			// "R" round-trips, so float.Parse in GetFloat gets back the same value; both use the
+			// invariant culture, so a cloud save reads the same on a device of another culture.
+			string convertedValue = value.ToString("R", CultureInfo.InvariantCulture);
 			savingCache.Add(key, convertedValue);
 		}
 	}
@@ -189,7 +191,7 @@ public static class SaveSystem {
 		
 		if(SOURCE == DATASOURCE.CLOUD){
 			string cloudValue = loadingCache.Retreive(key);
-			return string.IsNullOrEmpty(cloudValue) ?  defaultValue : float.Parse(cloudValue);
+			return string.IsNullOrEmpty(cloudValue) ?  defaultValue : float.Parse(cloudValue, CultureInfo.InvariantCulture);
 		}
 		else {
 			return ObscuredPrefs.GetFloat(key, defaultValue);
