@@ -132,7 +132,7 @@ public class GameManager : Photon.MonoBehaviour
            Application.targetFrameRate = 60;   
         }
 
-        buyAudio = gameObject.AddComponent<AudioSource>() as AudioSource;
+        buyAudio = gameObject.AddComponent<AudioSource>();
         buyAudio.loop = false;
         buyAudio.playOnAwake = false;
         buyAudio.clip = buySound;
@@ -292,18 +292,17 @@ public class GameManager : Photon.MonoBehaviour
         resetting = true;
         clutch = false;
         player.controller.input = false;
-        vehicle cp = player;
         if (camMode == 0) cam00controller.LookAtForward();
 		player_finishedRace = false;
 		NPC_finishedRace = false;
         lightTree.reset();
         player.controller.flameLight.GetComponent<Light>().intensity = 0;
         player.controller.flames.transform.localScale = Vector3.zero;
-        cp.RT = 0;
+        player.RT = 0;
 
         /// reset UI
         ui.SetBurnoutBar(0);
-        StartCoroutine(cp.controller.resetVehicle(0));
+        StartCoroutine(player.controller.resetVehicle(0));
         spawnUpgrades_localPlayer(player.upgradeStages);
         gameState = GameMode.tapToContinue;
         
@@ -1256,11 +1255,10 @@ public class GameManager : Photon.MonoBehaviour
 	//// set GS with RPC SEND
 	void setGameState (GameMode state) {
 		gameState = state;
-		int s = (int)state;
 
 		/// only send RPC in multiplayer
 		if (gameMode == RaceType.multiplayer)
-			photonView.RPC ("updateNetworkPlayerState", PhotonTargets.OthersBuffered, s);
+			photonView.RPC ("updateNetworkPlayerState", PhotonTargets.OthersBuffered, (int)state);
 	}
 
 
@@ -1311,7 +1309,6 @@ public class GameManager : Photon.MonoBehaviour
         var beginTime = Time.time;
 
         const float prestage = 0.85f;
-        var tireHeight = 0f;
 
         var prestageLightTime = beginTime + (timeLimit * prestage);
         var endTime = beginTime + timeLimit;
@@ -1619,8 +1616,7 @@ public class GameManager : Photon.MonoBehaviour
         if (player.upgradeStages[0] > 11 && player.upgradeStages[2] > 11 && player.upgradeStages[1] > 11)
             bst = 0.5f;
 
-        float power = baseine + engine + chassis + tires + paint + bst;
-		return power;
+        return baseine + engine + chassis + tires + paint + bst;
 	}
 
 
