@@ -623,8 +623,8 @@ public class GameManager : Photon.MonoBehaviour
 		P1prestaging = true;
 
         int laneId = player.laneId;
-        float RandNum = UnityEngine.Random.Range (0.5f, 2.5f);
-        yield return StartCoroutine(WaitForSecondsEscapeOnReset(RandNum));
+        float delay = UnityEngine.Random.Range (0.5f, 2.5f);
+        yield return StartCoroutine(WaitForSecondsEscapeOnReset(delay));
 
         lightTree.prestageLane (laneId);
         P1prestaging = false;
@@ -634,8 +634,8 @@ public class GameManager : Photon.MonoBehaviour
 		P2prestaging = true;
 
         int laneId = getOpponentLane();
-		float RandNum = Random.Range(0f, 3.5f); 
-        yield return StartCoroutine(WaitForSecondsEscapeOnReset(RandNum));
+		float delay = Random.Range(0f, 3.5f); 
+        yield return StartCoroutine(WaitForSecondsEscapeOnReset(delay));
 
         lightTree.prestageLane (laneId);
 		P2prestaging = false;
@@ -645,8 +645,8 @@ public class GameManager : Photon.MonoBehaviour
 		P1staging = true;
 
         int laneId = player.laneId;
-        float RandNum = UnityEngine.Random.Range (0.7f, 2f);
-        yield return StartCoroutine(WaitForSecondsEscapeOnReset(RandNum));
+        float delay = UnityEngine.Random.Range (0.7f, 2f);
+        yield return StartCoroutine(WaitForSecondsEscapeOnReset(delay));
 
         lightTree.stageLane (laneId);
         P1staging = false;
@@ -657,8 +657,8 @@ public class GameManager : Photon.MonoBehaviour
 		P2staging = true;
 
         int laneId = getOpponentLane();
-        float RandNum = Random.Range(0.7f, 2f);
-        yield return StartCoroutine(WaitForSecondsEscapeOnReset(RandNum));
+        float delay = Random.Range(0.7f, 2f);
+        yield return StartCoroutine(WaitForSecondsEscapeOnReset(delay));
 
         lightTree.stageLane (laneId);
 		P2staging = false;
@@ -783,8 +783,8 @@ public class GameManager : Photon.MonoBehaviour
 
 	/// sends the local player's data to the other players in the room
 	public void init_networkplayer () {
-		int a = ui.GetWinsPercent (raceCount_MP, player.wins_MP);
-		photonView.RPC ("init_local_MP_race", PhotonTargets.OthersBuffered, player.MP_trackID, player.laneId, player.playername, player.bestET_MP, player.bestMPH_MP, player.wins_MP, (float)a);
+		int winsPercent = ui.GetWinsPercent (raceCount_MP, player.wins_MP);
+		photonView.RPC ("init_local_MP_race", PhotonTargets.OthersBuffered, player.MP_trackID, player.laneId, player.playername, player.bestET_MP, player.bestMPH_MP, player.wins_MP, (float)winsPercent);
 	}
 
 	/// receives the network player's data and spawns the local multiplayer vehicle
@@ -1282,12 +1282,12 @@ public class GameManager : Photon.MonoBehaviour
 
 	//// MULTIPLAYER STUFF --after here 
 	public int getMultiplayerPrize () {
-		int loserPrize = prizeWin_MP [getBestTrackUnlocked ()];
+		int winPrize = prizeWin_MP [getBestTrackUnlocked ()];
 		int bonus = prizeWin_MP [getBestTrackUnlocked ()];
 
-		var prize = loserPrize;
+		var prize = winPrize;
 		if (networkPlayer.bestET > 0 && networkPlayer.bestET < player.bestET_MP)
-			prize = loserPrize + bonus;
+			prize = winPrize + bonus;
 		
 		return prize;
 	}
@@ -1308,9 +1308,9 @@ public class GameManager : Photon.MonoBehaviour
 
         var beginTime = Time.time;
 
-        const float prestage = 0.85f;
+        const float prestageFraction = 0.85f;
 
-        var prestageLightTime = beginTime + (timeLimit * prestage);
+        var prestageLightTime = beginTime + (timeLimit * prestageFraction);
         var endTime = beginTime + timeLimit;
         var sliderValue = 0f;
         var powerContribution = 0f;
@@ -1479,22 +1479,22 @@ public class GameManager : Photon.MonoBehaviour
 
         /// apply the opponent's livery
         string liveryName = inventory [4].items [Opponent.livery].name;
-		string assignPath = "Vehicles/Paints/" + liveryName;
-        Texture assignThis = Resources.Load<Texture> (assignPath);
-		if (assignThis == null) {
+		string liveryPath = "Vehicles/Paints/" + liveryName;
+        Texture liveryTexture = Resources.Load<Texture> (liveryPath);
+		if (liveryTexture == null) {
 			Debug.Log ("WARNING opponent livery " + liveryName + " was not found.");
 		}
-		var R = chassisScript.liveryPart.GetComponent<Renderer>();
-		var T = R.materials[0];
+		var liveryRenderer = chassisScript.liveryPart.GetComponent<Renderer>();
+		var liveryMaterial = liveryRenderer.materials[0];
 
-		T.SetTexture ("_Decal", assignThis);
+		liveryMaterial.SetTexture ("_Decal", liveryTexture);
 
 		string helmetID = "HELMET_" + Opponent.helmetID.ToString("00");
 		StartCoroutine(NPCvehicle.setHelmet(helmetID));
 	}
 
     void refreshPlayerEnginePower () {
-        var baseine = player.controller.baseEnginePower;
+        var baseline = player.controller.baseEnginePower;
 
         var engine = inventory [0].items[player.upgradeStages[0]].enginePowerBonus;
         var chassis = inventory [1].items[player.upgradeStages[1]].enginePowerBonus;
@@ -1513,7 +1513,7 @@ public class GameManager : Photon.MonoBehaviour
         if (isBlueprinting) {
             player.controller.enginePower = getBlueprintingPower();
         } else {
-            player.controller.enginePower = baseine 
+            player.controller.enginePower = baseline 
                                           + engine 
                                           + chassis 
                                           + tires 
@@ -1534,12 +1534,12 @@ public class GameManager : Photon.MonoBehaviour
         var minReaction = Opponent.reaction_min;
 
         // everything in this section is trackbased, not NPC based
-        var t = player.singleplayerSelectedTrack;
+        var trackId = player.singleplayerSelectedTrack;
         /// above the level cap the difficulty grows with the second factor
-        var classLevel = this.level[t];
-        var levelCap = inventory[3].items[t].difficultyLevelCap - 1;
-        var factor1 = inventory[3].items[t].trackDifficultyFactor;
-        var factor2 = inventory[3].items[t].trackDifficultyFactor2;
+        var classLevel = this.level[trackId];
+        var levelCap = inventory[3].items[trackId].difficultyLevelCap - 1;
+        var factor1 = inventory[3].items[trackId].trackDifficultyFactor;
+        var factor2 = inventory[3].items[trackId].trackDifficultyFactor2;
 
         var difficultyMod = classLevel * factor1;
         if (classLevel > levelCap)
@@ -1597,7 +1597,7 @@ public class GameManager : Photon.MonoBehaviour
 
 
 	float getBlueprintingPower () {
-		float baseine = player.controller.baseEnginePower;
+		float baseline = player.controller.baseEnginePower;
 
 		float engine = inventory [0].items[15].enginePowerBonus;
 		float chassis = inventory [1].items[15].enginePowerBonus;
@@ -1612,11 +1612,11 @@ public class GameManager : Photon.MonoBehaviour
 		}
 
         /// all parts above stage 11 give an extra boost
-        float bst = 0;
+        float boost = 0;
         if (player.upgradeStages[0] > 11 && player.upgradeStages[2] > 11 && player.upgradeStages[1] > 11)
-            bst = 0.5f;
+            boost = 0.5f;
 
-        return baseine + engine + chassis + tires + paint + bst;
+        return baseline + engine + chassis + tires + paint + boost;
 	}
 
 
@@ -1708,23 +1708,23 @@ public class GameManager : Photon.MonoBehaviour
 	}
 
 	public int getPlayerLane () {
-		int i;
+		int lane;
 		if (gameMode == RaceType.singleplayer)
-			i = player.laneId;
+			lane = player.laneId;
 		else
-			i = player.laneMP;
-		return i;
+			lane = player.laneMP;
+		return lane;
 	}
 
 
 	public int getBestTrackUnlocked () {
-		int a = 0;
+		int bestTrack = 0;
 		for (int i = 0; i < inventory[3].items.Length; i++) {
 			if (inventory [3].items [i].purchased) {
-				a = i;
+				bestTrack = i;
 			}
 		}
-		return a;
+		return bestTrack;
 	}
 
 
