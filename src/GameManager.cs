@@ -163,7 +163,7 @@ public class GameManager : Photon.MonoBehaviour
 		else
 			AudioListener.volume = 1;
 
-        Opponent = inventory[3].items[player.singleplayerSelectedTrack].opponents[currentOpponentId];
+        Opponent = inventory[(int)itemCategory.track].items[player.singleplayerSelectedTrack].opponents[currentOpponentId];
 
         /// repair invalid opponent PRIZE save data
         if (Opponent.wins > Opponent.raceCount)
@@ -361,7 +361,7 @@ public class GameManager : Photon.MonoBehaviour
         ui.SetBurnoutBar(0);
 
         //select the npc for this track
-        Opponent = inventory[3].items[trackID].opponents[currentOpponentId];
+        Opponent = inventory[(int)itemCategory.track].items[trackID].opponents[currentOpponentId];
 
         StartCoroutine(ui.showRaceInfo_SP_start());
         if (tutorial)
@@ -525,7 +525,7 @@ public class GameManager : Photon.MonoBehaviour
             if ((Opponent.speed > Opponent.bestSpeed) || (Opponent.bestSpeed == 0))
                 Opponent.bestSpeed = Opponent.speed;
 
-            inventory[3].items[player.singleplayerSelectedTrack].opponents[currentOpponentId] = Opponent;
+            inventory[(int)itemCategory.track].items[player.singleplayerSelectedTrack].opponents[currentOpponentId] = Opponent;
 
 
             /// get player MPH
@@ -574,7 +574,7 @@ public class GameManager : Photon.MonoBehaviour
                     AudioController.Play("Cash Register", winVolume, 0, 0);
                 }
 
-                int prizeMoney = inventory[3].items[player.singleplayerSelectedTrack].prizemoney[round[player.singleplayerSelectedTrack]];
+                int prizeMoney = inventory[(int)itemCategory.track].items[player.singleplayerSelectedTrack].prizemoney[round[player.singleplayerSelectedTrack]];
                 //Is prize doubler purchased and activated?
                 if (Instance.raceHasDoubledPrize) 
                     prizeMoney *= 2;
@@ -584,7 +584,7 @@ public class GameManager : Photon.MonoBehaviour
             }
             if (!player.hasWon)
             {
-                int prizeMoney = inventory[3].items[player.singleplayerSelectedTrack].prizemoney[5];
+                int prizeMoney = inventory[(int)itemCategory.track].items[player.singleplayerSelectedTrack].prizemoney[5];
                 //Is prize doubler purchased and activated?
                 if (Instance.raceHasDoubledPrize)
                     prizeMoney *= 2;
@@ -793,7 +793,7 @@ public class GameManager : Photon.MonoBehaviour
 		if (PhotonNetwork.isMasterClient) {
 			player.laneMP = player.laneId;
 		} else {
-			if (trackID < 0 || trackID >= inventory [3].items.Length)
+			if (trackID < 0 || trackID >= inventory [(int)itemCategory.track].items.Length)
 				return;
 			if (lane == 1) {
 				player.laneMP = 2;
@@ -803,7 +803,7 @@ public class GameManager : Photon.MonoBehaviour
 			player.MP_trackID = trackID;
 		}
 
-		track = (GameObject)Instantiate (inventory [3].items [player.MP_trackID].prefab);
+		track = (GameObject)Instantiate (inventory [(int)itemCategory.track].items [player.MP_trackID].prefab);
 		lightTree.SendMessage ("setPosition", camMode);
 
 		networkPlayer.playername = newName;
@@ -911,7 +911,7 @@ public class GameManager : Photon.MonoBehaviour
         networkPlayer.helmetId = 4;
 
         /// pick a random track for the next race
-        player.MP_trackID = Random.Range(0, inventory[3].items.Length);
+        player.MP_trackID = Random.Range(0, inventory[(int)itemCategory.track].items.Length);
         Matchmaker.StopAllCoroutines();
         Matchmaker.StartMatchmaker();
 
@@ -1302,7 +1302,7 @@ public class GameManager : Photon.MonoBehaviour
         Welmenia.UI.Tools.SetButtonState(pauseMenuRestartBtn, false);
 
         /// burnout distance per-chassis
-        var distance = perChassisBurnoutDistances[player.upgradeStages[1]];
+        var distance = perChassisBurnoutDistances[player.upgradeStages[UpgradeType.CHASSIS]];
 
         const float timeLimit = 2.5f;
 
@@ -1426,7 +1426,7 @@ public class GameManager : Photon.MonoBehaviour
 
 	public void spawnUpgrades_localPlayer (int[] Ids) {
         Destroy(player.spawnedChassisModel); // if it exists
-        player.spawnedChassisModel = (GameObject)Instantiate(inventory[1].items[Ids[1]].prefab);
+        player.spawnedChassisModel = (GameObject)Instantiate(inventory[(int)itemCategory.chassis].items[Ids[UpgradeType.CHASSIS]].prefab);
         chassisInit chassisscript = player.spawnedChassisModel.GetComponent<chassisInit>();
         player.engineModelSpawnPoint = chassisscript.engineSP;
         player.tireModelSpawnPoint = chassisscript.tireSP;
@@ -1436,14 +1436,14 @@ public class GameManager : Photon.MonoBehaviour
 
 		player.controller.setLivery (storeLiveries [player.liveryId]);
 
-		player.spawnedTireModel = (GameObject)Instantiate (inventory [2].items [Ids [2]].prefab);
+		player.spawnedTireModel = (GameObject)Instantiate (inventory [(int)itemCategory.tire].items [Ids [UpgradeType.TIRE]].prefab);
 		tyreInit tyreScript = player.spawnedTireModel.GetComponent<tyreInit>();
 		player.spawnedTireModel.transform.parent = player.tireModelSpawnPoint;
 		player.spawnedTireModel.transform.localPosition = Vector3.zero;
 		player.spawnedTireModel.transform.localEulerAngles = Vector3.zero;
 		tyreScript.InitAsPlayer ();
 
-		player.spawnedEngineModel = (GameObject)Instantiate (inventory [0].items [Ids [0]].prefab);
+		player.spawnedEngineModel = (GameObject)Instantiate (inventory [(int)itemCategory.engine].items [Ids [UpgradeType.ENGINE]].prefab);
 		engineInit engineScript = player.spawnedEngineModel.GetComponent<engineInit>();
 		player.spawnedEngineModel.transform.parent = player.engineModelSpawnPoint;
 		player.spawnedEngineModel.transform.localPosition = Vector3.zero;
@@ -1453,7 +1453,7 @@ public class GameManager : Photon.MonoBehaviour
 
 	void spawnUpgrades_NPC () {
         Destroy(CPUchassis); // if it exists
-        CPUchassis = (GameObject) Instantiate (inventory[1].items[Opponent.chassis].prefab);
+        CPUchassis = (GameObject) Instantiate (inventory[(int)itemCategory.chassis].items[Opponent.chassis].prefab);
         chassisInit chassisScript = CPUchassis.GetComponent<chassisInit>();
         Transform engineModelSpawnPoint = chassisScript.engineSP;
         Transform tireModelSpawnPoint = chassisScript.tireSP;
@@ -1461,7 +1461,7 @@ public class GameManager : Photon.MonoBehaviour
         CPUchassis.transform.localPosition = new Vector3(0,0.11f,0);
         chassisScript.InitAsOpponentCar ();
 
-        CPUengine = (GameObject) Instantiate (inventory[0].items[Opponent.engine].prefab);
+        CPUengine = (GameObject) Instantiate (inventory[(int)itemCategory.engine].items[Opponent.engine].prefab);
         CPUengine.transform.parent = engineModelSpawnPoint;
         CPUengine.transform.localPosition = Vector3.zero;
         engineInit engineScript = CPUengine.GetComponent<engineInit>();
@@ -1470,7 +1470,7 @@ public class GameManager : Photon.MonoBehaviour
         NPCvehicle.initFlameSprites();
         NPCvehicle.flames.transform.localScale = Vector3.zero;
 
-        CPUtire = (GameObject) Instantiate (inventory[2].items[Opponent.tire].prefab);
+        CPUtire = (GameObject) Instantiate (inventory[(int)itemCategory.tire].items[Opponent.tire].prefab);
         tyreInit tyreScript = CPUtire.GetComponent<tyreInit>();
         CPUtire.transform.parent = tireModelSpawnPoint;
         CPUtire.transform.localPosition = Vector3.zero;
@@ -1478,7 +1478,7 @@ public class GameManager : Photon.MonoBehaviour
         tyreScript.InitAsOpponent ();
 
         /// apply the opponent's livery
-        string liveryName = inventory [4].items [Opponent.livery].name;
+        string liveryName = inventory [(int)itemCategory.livery].items [Opponent.livery].name;
 		string liveryPath = "Vehicles/Paints/" + liveryName;
         Texture liveryTexture = Resources.Load<Texture> (liveryPath);
 		if (liveryTexture == null) {
@@ -1496,17 +1496,17 @@ public class GameManager : Photon.MonoBehaviour
     void refreshPlayerEnginePower () {
         var baseline = player.controller.baseEnginePower;
 
-        var engine = inventory [0].items[player.upgradeStages[0]].enginePowerBonus;
-        var chassis = inventory [1].items[player.upgradeStages[1]].enginePowerBonus;
-        var tires = inventory [2].items [player.upgradeStages[2]].enginePowerBonus;
-        var paint = inventory [4].items [storeLiveries [player.liveryId]].enginePowerBonus;
+        var engine = inventory [(int)itemCategory.engine].items[player.upgradeStages[UpgradeType.ENGINE]].enginePowerBonus;
+        var chassis = inventory [(int)itemCategory.chassis].items[player.upgradeStages[UpgradeType.CHASSIS]].enginePowerBonus;
+        var tires = inventory [(int)itemCategory.tire].items [player.upgradeStages[UpgradeType.TIRE]].enginePowerBonus;
+        var paint = inventory [(int)itemCategory.livery].items [storeLiveries [player.liveryId]].enginePowerBonus;
         var isBlueprinting = blueprintingPurchasedForEngine[player.upgradeStages[0]];
 
         if (gameMode == RaceType.multiplayer) {
-            engine = inventory[0].items[player.upgradeStages[0]].enginePowerBonusMP;
-            chassis = inventory[1].items[player.upgradeStages[1]].enginePowerBonusMP;
-            tires = inventory[2].items[player.upgradeStages[2]].enginePowerBonusMP;
-            paint = inventory[4].items[storeLiveries[player.liveryId]].enginePowerBonusMP;
+            engine = inventory[(int)itemCategory.engine].items[player.upgradeStages[UpgradeType.ENGINE]].enginePowerBonusMP;
+            chassis = inventory[(int)itemCategory.chassis].items[player.upgradeStages[UpgradeType.CHASSIS]].enginePowerBonusMP;
+            tires = inventory[(int)itemCategory.tire].items[player.upgradeStages[UpgradeType.TIRE]].enginePowerBonusMP;
+            paint = inventory[(int)itemCategory.livery].items[storeLiveries[player.liveryId]].enginePowerBonusMP;
         }
 
 
@@ -1537,9 +1537,9 @@ public class GameManager : Photon.MonoBehaviour
         var trackId = player.singleplayerSelectedTrack;
         /// above the level cap the difficulty grows with the second factor
         var classLevel = this.level[trackId];
-        var levelCap = inventory[3].items[trackId].difficultyLevelCap - 1;
-        var factor1 = inventory[3].items[trackId].trackDifficultyFactor;
-        var factor2 = inventory[3].items[trackId].trackDifficultyFactor2;
+        var levelCap = inventory[(int)itemCategory.track].items[trackId].difficultyLevelCap - 1;
+        var factor1 = inventory[(int)itemCategory.track].items[trackId].trackDifficultyFactor;
+        var factor2 = inventory[(int)itemCategory.track].items[trackId].trackDifficultyFactor2;
 
         var difficultyMod = classLevel * factor1;
         if (classLevel > levelCap)
@@ -1599,21 +1599,21 @@ public class GameManager : Photon.MonoBehaviour
 	float getBlueprintingPower () {
 		float baseline = player.controller.baseEnginePower;
 
-		float engine = inventory [0].items[15].enginePowerBonus;
-		float chassis = inventory [1].items[15].enginePowerBonus;
-		float tires = inventory [2].items [15].enginePowerBonus;
-		float paint = inventory [4].items [32].enginePowerBonus;
+		float engine = inventory [(int)itemCategory.engine].items[15].enginePowerBonus;
+		float chassis = inventory [(int)itemCategory.chassis].items[15].enginePowerBonus;
+		float tires = inventory [(int)itemCategory.tire].items [15].enginePowerBonus;
+		float paint = inventory [(int)itemCategory.livery].items [32].enginePowerBonus;
 
 		if (gameMode == RaceType.multiplayer) {
-			engine = inventory [0].items [15].enginePowerBonusMP;
-			chassis = inventory [1].items [15].enginePowerBonusMP;
-			tires = inventory [2].items [15].enginePowerBonusMP;
-			paint = inventory [4].items [32].enginePowerBonusMP;
+			engine = inventory [(int)itemCategory.engine].items [15].enginePowerBonusMP;
+			chassis = inventory [(int)itemCategory.chassis].items [15].enginePowerBonusMP;
+			tires = inventory [(int)itemCategory.tire].items [15].enginePowerBonusMP;
+			paint = inventory [(int)itemCategory.livery].items [32].enginePowerBonusMP;
 		}
 
         /// all parts above stage 11 give an extra boost
         float boost = 0;
-        if (player.upgradeStages[0] > 11 && player.upgradeStages[2] > 11 && player.upgradeStages[1] > 11)
+        if (player.upgradeStages[UpgradeType.ENGINE] > 11 && player.upgradeStages[UpgradeType.TIRE] > 11 && player.upgradeStages[UpgradeType.CHASSIS] > 11)
             boost = 0.5f;
 
         return baseline + engine + chassis + tires + paint + boost;
@@ -1677,7 +1677,7 @@ public class GameManager : Photon.MonoBehaviour
     opponent getOpponent()
     {
         currentOpponentId = Random.Range(0, 7);
-        return inventory[3].items[player.singleplayerSelectedTrack].opponents[currentOpponentId];
+        return inventory[(int)itemCategory.track].items[player.singleplayerSelectedTrack].opponents[currentOpponentId];
     }
 
 
@@ -1735,7 +1735,7 @@ public class GameManager : Photon.MonoBehaviour
 
 	public void respawnTrack (int trackID) {
 		Destroy (track);
-		track = (GameObject)Instantiate (inventory [3].items [trackID].prefab);
+		track = (GameObject)Instantiate (inventory [(int)itemCategory.track].items [trackID].prefab);
 		player.singleplayerSelectedTrack = trackID;
 		lightTree.SendMessage ("setPosition", camMode);
 	}
