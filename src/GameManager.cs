@@ -761,10 +761,10 @@ public class GameManager : Photon.MonoBehaviour
 
 	void OnApplicationPause (bool pause) {
 		if (gameMode == RaceType.multiplayer) {
-			if (localGameStateIndex () == 2)
+			if (localGameStateIndex () == (int)GameMode.matchmaking)
 				Debug.Log ("paused during matchmaking");
 			/// when paused durring MP session
-			else if (localGameStateIndex () > 2) {
+			else if (localGameStateIndex () > (int)GameMode.matchmaking) {
 				Debug.Log ("paused during a race so triggering multiplayer-reset");
 				resetMultiplayerRace (true);
 			}
@@ -940,7 +940,7 @@ public class GameManager : Photon.MonoBehaviour
                 if (resetting || player.controller == null)
                     yield break;
 
-                if (networkGameStateIndex() > 5)
+                if (networkGameStateIndex() > (int)GameMode.burnout)
                     lightTree.prestageLane(getOpponentLane());
 
                 var time = Time.time;
@@ -966,7 +966,7 @@ public class GameManager : Photon.MonoBehaviour
         yield return (StartCoroutine(doLocalPlayerBurnout()));
 
         //wait until the local player is prestaged
-        while (localGameStateIndex() < 6)
+        while (localGameStateIndex() < (int)GameMode.prestaged)
         {
             if (resetting) yield break;
             yield return null;
@@ -976,7 +976,7 @@ public class GameManager : Photon.MonoBehaviour
         lightTree.prestageLane(getPlayerLane());
 
         //wait for opponent prestage
-        while (networkGameStateIndex() < 6)
+        while (networkGameStateIndex() < (int)GameMode.prestaged)
         {
             if (resetting) yield break;
             yield return null;
@@ -994,7 +994,7 @@ public class GameManager : Photon.MonoBehaviour
         setGameState(GameMode.staged);
 
         //wait for opponent to STAGE if he did not do so yet
-        while (networkGameStateIndex() < 7)
+        while (networkGameStateIndex() < (int)GameMode.staged)
         {
             if (resetting) yield break;
             yield return null;
@@ -1038,7 +1038,7 @@ public class GameManager : Photon.MonoBehaviour
                 if (resetting || player.controller == null)
                     yield break;
 
-                if (networkGameStateIndex() == 11)
+                if (networkGameStateIndex() == (int)GameMode.finished)
                     if (DNFcountdown == false)
                         StartCoroutine(startDNFcountdown());
 
@@ -1084,33 +1084,33 @@ public class GameManager : Photon.MonoBehaviour
         var delay = 1f;
         ui.setFeedback("    HIT THE GAS! DNF IN 5...");
         yield return new WaitForSeconds(delay);
-        if (localGameStateIndex() > 9)
+        if (localGameStateIndex() > (int)GameMode.racing)
             yield break;
-        if (localGameStateIndex() < 3)
+        if (localGameStateIndex() < (int)GameMode.tapToContinue)
             yield break;
         ui.setFeedback("    HIT THE GAS! DNF IN 4...");
         yield return new WaitForSeconds(delay);
-        if (localGameStateIndex() > 9)
+        if (localGameStateIndex() > (int)GameMode.racing)
             yield break;
-        if (localGameStateIndex() < 3)
+        if (localGameStateIndex() < (int)GameMode.tapToContinue)
             yield break;
         ui.setFeedback("    HIT THE GAS! DNF IN 3...");
         yield return new WaitForSeconds(delay);
-        if (localGameStateIndex() > 9)
+        if (localGameStateIndex() > (int)GameMode.racing)
             yield break;
-        if (localGameStateIndex() < 3)
+        if (localGameStateIndex() < (int)GameMode.tapToContinue)
             yield break;
         ui.setFeedback("    HIT THE GAS! DNF IN 2...");
         yield return new WaitForSeconds(delay);
-        if (localGameStateIndex() > 9)
+        if (localGameStateIndex() > (int)GameMode.racing)
             yield break;
-        if (localGameStateIndex() < 3)
+        if (localGameStateIndex() < (int)GameMode.tapToContinue)
             yield break;
         ui.setFeedback("    HIT THE GAS! DNF IN 1...");
         yield return new WaitForSeconds(delay);
-        if (localGameStateIndex() > 9)
+        if (localGameStateIndex() > (int)GameMode.racing)
             yield break;
-        if (localGameStateIndex() < 3)
+        if (localGameStateIndex() < (int)GameMode.tapToContinue)
             yield break;
         ui.setFeedback(string.Empty);
 
