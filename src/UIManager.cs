@@ -169,7 +169,7 @@ public class UIManager : MonoBehaviour
 		//FIND PLAYER HELMET
 		//get the player's actual helmet ID from game manager
 		int helmetListID = GameManager.Instance.storeHelmets[m.player.helmetId];
-		int helmetID = m.inventory[5].items[helmetListID].helmetID;
+		int helmetID = m.inventory[(int)itemCategory.helmet].items[helmetListID].helmetID;
 		string thisName = helmetID.ToString("00");
 
 		int atlasID = getAtlasIDForSprite(thisName);
@@ -202,7 +202,7 @@ public class UIManager : MonoBehaviour
 		//FIND OPPONENT HELMET
 		//get the opponent's actual helmet ID from game manager
 		int helmetListID = GameManager.Instance.storeHelmets[m.Opponent.helmetID];
-		int helmetID = m.inventory[5].items[helmetListID].helmetID;
+		int helmetID = m.inventory[(int)itemCategory.helmet].items[helmetListID].helmetID;
 		string thisName = helmetID.ToString("00");
 
 		int atlasID = getAtlasIDForSprite(thisName);
@@ -239,7 +239,7 @@ public class UIManager : MonoBehaviour
 		//FIND PLAYER HELMET
 		//get the player's actual helmet ID from game manager
 		int helmetListID = GameManager.Instance.storeHelmets[m.player.helmetId];
-		int helmetID = m.inventory[5].items[helmetListID].helmetID;
+		int helmetID = m.inventory[(int)itemCategory.helmet].items[helmetListID].helmetID;
 		string thisName = helmetID.ToString("00");
 
 		int atlasID = getAtlasIDForSprite(thisName);
@@ -283,7 +283,7 @@ public class UIManager : MonoBehaviour
 		//however all remote players, as well their their vehicles,
 		//should use the networkplayer helmet
 		int helmetListID = GameManager.Instance.storeHelmets[m.networkPlayer.helmetId];
-		int helmetID = m.inventory[5].items[helmetListID].helmetID;
+		int helmetID = m.inventory[(int)itemCategory.helmet].items[helmetListID].helmetID;
 		string thisName = helmetID.ToString("00");
 
 		int atlasID = getAtlasIDForSprite(thisName);
@@ -914,7 +914,7 @@ public class UIManager : MonoBehaviour
 		raceInfoUPPER[0].text = "[f6d54f]ONLINE MULTIPLAYER";
 		
 		// Inventory list 3 holds the tracks, and MP_trackID indexes it for the track name.
-		raceInfoUPPER[1].text = m.inventory[3].items[m.player.MP_trackID].name;
+		raceInfoUPPER[1].text = m.inventory[(int)itemCategory.track].items[m.player.MP_trackID].name;
 		
 		//        _________________
 		//       \_______________|__\__
@@ -1406,7 +1406,7 @@ public class UIManager : MonoBehaviour
 		raceInfoUPPER[0].text = getRoundName(roundID);
 		
 		raceInfoUPPER[1].text = 
-			m.inventory[3].items[m.player.singleplayerSelectedTrack].name + "  LEVEL " + getTrackLevel();
+			m.inventory[(int)itemCategory.track].items[m.player.singleplayerSelectedTrack].name + "  LEVEL " + getTrackLevel();
 	}
 
 	/// <summary>
