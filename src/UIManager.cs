@@ -1098,21 +1098,21 @@ public class UIManager : MonoBehaviour
 		setFeedback("           starting in 3...");
 		yield return new WaitForSeconds(delay);
 
-		// Each step stops the countdown if the local state index has fallen below 4 (mpLoading).
+		// Each step stops the countdown if the game state has fallen below waitingForBurnout.
 		// That prevents a race from starting after the session has reset.
-		if(m.localGameStateIndex() < 4) //4 = mpLoading
+		if(m.localGameStateIndex() < (int)GameMode.waitingForBurnout)
 			yield break;
 
 		setFeedback("           starting in 2...");
 		yield return new WaitForSeconds(delay);
 
-		if(m.localGameStateIndex() < 4) //4 = mpLoading
+		if(m.localGameStateIndex() < (int)GameMode.waitingForBurnout)
 			yield break;
 
 		setFeedback("           starting in 1..."); 
 		yield return new WaitForSeconds(delay);
 
-		if(m.localGameStateIndex() < 4) //4 = mpLoading
+		if(m.localGameStateIndex() < (int)GameMode.waitingForBurnout)
 			yield break;
 
 		setFeedback(" ");
@@ -1312,7 +1312,7 @@ public class UIManager : MonoBehaviour
 	private IEnumerator startCountdownJoinNewRace()
 	{
 		// The collider is disabled so the join button cannot be tapped during the countdown. If
-		// the state index drops below 11 (mpWin), the coroutine stops early and leaves the button
+		// the game state drops below finished, the coroutine stops early and leaves the button
 		// disabled and dimmed.
 		joinRaceButton.GetComponent<Collider> ().enabled = false;
 		joinRaceCountdown.alpha = 0.5f;
@@ -1324,19 +1324,19 @@ public class UIManager : MonoBehaviour
 		joinRaceCountdown.text = "READY IN 3...";
 		yield return new WaitForSeconds(delay);
 		
-		if(m.localGameStateIndex() < 11) //11 = mpWin
+		if(m.localGameStateIndex() < (int)GameMode.finished)
 			yield break;
 
 		joinRaceCountdown.text = "READY IN 2...";
 		yield return new WaitForSeconds(delay);
 		
-		if(m.localGameStateIndex() < 11) //11 = mpWin
+		if(m.localGameStateIndex() < (int)GameMode.finished)
 			yield break;
 
 		joinRaceCountdown.text = "READY IN 1..."; 
 		yield return new WaitForSeconds(delay);
 		
-		if(m.localGameStateIndex() < 11) //11 = mpWin
+		if(m.localGameStateIndex() < (int)GameMode.finished)
 			yield break;
 
 		joinRaceCountdown.text = "TAP FOR NEW RACE"; 
@@ -1357,7 +1357,7 @@ public class UIManager : MonoBehaviour
 	
 	/// <summary>
 	/// The first two seconds show blank text, and the burnout numbers follow. The countdown stops
-	/// once the state index moves past 4 (mpLoading). Nothing is started at the end, so this only
+	/// once the game state moves past waitingForBurnout. Nothing is started at the end, so this only
 	/// updates the text.
 	/// </summary>
 	public IEnumerator burnoutCountdown()
@@ -1370,31 +1370,31 @@ public class UIManager : MonoBehaviour
 		setFeedback(" ");
 		yield return new WaitForSeconds(delay);
 		
-		if(m.localGameStateIndex() > 4) //4 = mpLoading
+		if(m.localGameStateIndex() > (int)GameMode.waitingForBurnout)
 			yield break;
 
 		setFeedback(" ");
 		yield return new WaitForSeconds(delay);
 
-		if(m.localGameStateIndex() > 4) //4 = mpLoading
+		if(m.localGameStateIndex() > (int)GameMode.waitingForBurnout)
 			yield break;
 
 		setFeedback("            burnout in 3...");
 		yield return new WaitForSeconds(delay);
 
-		if(m.localGameStateIndex() > 4) //4 = mpLoading
+		if(m.localGameStateIndex() > (int)GameMode.waitingForBurnout)
 			yield break;
 
 		setFeedback("            burnout in 2...");
 		yield return new WaitForSeconds(delay);
 
-		if(m.localGameStateIndex() > 4) //4 = mpLoading
+		if(m.localGameStateIndex() > (int)GameMode.waitingForBurnout)
 			yield break;
 
 		setFeedback("            burnout in 1..."); 
 		yield return new WaitForSeconds(delay);
 
-		if(m.localGameStateIndex() > 4) //4 = mpLoading
+		if(m.localGameStateIndex() > (int)GameMode.waitingForBurnout)
 			yield break;
 		
 	}
