@@ -1558,10 +1558,9 @@ public class UIManager : MonoBehaviour
 	{
 		
 		UICheckbox cb = sender.GetComponent<UICheckbox>();
-		bool t = cb.isChecked;
 		
 		
-		if (t == true)
+		if (cb.isChecked == true)
 		{
 			//tutorials
 			m.tutorial = true;
@@ -1578,9 +1577,8 @@ public class UIManager : MonoBehaviour
 	{
 		
 		UICheckbox cb = sender.GetComponent<UICheckbox>();
-		bool t = cb.isChecked;
 		
-		if (t == true)
+		if (cb.isChecked == true)
 		{
 			m.soundOption = true;
 			// Sets the global AudioListener volume, so it mutes or restores all game audio, not
