@@ -136,7 +136,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
         int liveryId = m.storeLiveries[m.player.liveryId];
         // The argument order must match setupAsNetworkVehicle: chassis, engine, tyres. A buffered
         // RPC also reaches players who join later.
-        photonView.RPC ("setupAsNetworkVehicle", PhotonTargets.OthersBuffered, m.player.upgradeStages[1], m.player.upgradeStages[0], m.player.upgradeStages[2], liveryId, m.player.helmetId);
+        photonView.RPC ("setupAsNetworkVehicle", PhotonTargets.OthersBuffered, m.player.upgradeStages[UpgradeType.CHASSIS], m.player.upgradeStages[UpgradeType.ENGINE], m.player.upgradeStages[UpgradeType.TIRE], liveryId, m.player.helmetId);
     }
     [PunRPC()]
     void setupAsNetworkVehicle (
@@ -148,11 +148,11 @@ public class vehicleControllerScript : Photon.MonoBehaviour
     {
         GameManager gm = GameManager.Instance;
         // Every part id must index its inventory list before anything is spawned, so a bad remote
-        // id leaves the car untouched. Inventory 1 is chassis, 0 engine, 2 tyres, 4 livery.
-        if (!IsValidIndex (gm.inventory[1].items, chassisStage) ||
-            !IsValidIndex (gm.inventory[0].items, engineStage) ||
-            !IsValidIndex (gm.inventory[2].items, tyreStage) ||
-            !IsValidIndex (gm.inventory[4].items, liveryID))
+        // id leaves the car untouched.
+        if (!IsValidIndex (gm.inventory[(int)itemCategory.chassis].items, chassisStage) ||
+            !IsValidIndex (gm.inventory[(int)itemCategory.engine].items, engineStage) ||
+            !IsValidIndex (gm.inventory[(int)itemCategory.tire].items, tyreStage) ||
+            !IsValidIndex (gm.inventory[(int)itemCategory.livery].items, liveryID))
         {
             UnityEngine.Debug.LogWarning ("Ignoring network vehicle setup with unknown part ids.");
             return ;
@@ -169,7 +169,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
         sound = transform.GetComponent <soundController> ();
         sound.isRemoteVehicle = true;
         m.networkPlayer.controller = this;
-        GameObject newChassis = UnityEngine.Object.Instantiate (m.inventory[1].items[chassisStage].prefab) as GameObject;
+        GameObject newChassis = UnityEngine.Object.Instantiate (m.inventory[(int)itemCategory.chassis].items[chassisStage].prefab) as GameObject;
         chassisInit newChassisInit = newChassis.GetComponent <chassisInit> ();
         newChassisInit.InitAsRemote (this);
         newChassis.transform.parent = transform;
@@ -178,7 +178,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
         UIManager.Instance.refreshHelmets ();
         // Runs before init_status is true; the coroutine waits for it and for liveryPart.
         setLivery (liveryID);
-        GameObject newEngine = UnityEngine.Object.Instantiate (m.inventory[0].items[engineStage].prefab) as GameObject;
+        GameObject newEngine = UnityEngine.Object.Instantiate (m.inventory[(int)itemCategory.engine].items[engineStage].prefab) as GameObject;
         newEngine.transform.parent = newChassisInit.engineSP;
         newEngine.transform.localPosition = Vector3.zero;
         flames = newEngine.GetComponent <engineInit> ().flames;
@@ -189,7 +189,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
         FlamesScale = flames.transform.localScale;
         flames.transform.localScale = Vector3.zero;
         UIManager.Instance.refreshBluepritingUI ();
-        GameObject newTires = UnityEngine.Object.Instantiate (m.inventory[2].items[tyreStage].prefab) as GameObject;
+        GameObject newTires = UnityEngine.Object.Instantiate (m.inventory[(int)itemCategory.tire].items[tyreStage].prefab) as GameObject;
         newTires.transform.parent = newChassisInit.tireSP;
         newTires.transform.localPosition = Vector3.zero;
         newTires.transform.localEulerAngles = Vector3.zero;
@@ -271,8 +271,8 @@ public class vehicleControllerScript : Photon.MonoBehaviour
         {
             yield return 0;
         }
-        string liveryName = m.inventory[4].items[liveryID].name;
-        float reflectionLevel = m.inventory[4].items[liveryID].liveryReflection;
+        string liveryName = m.inventory[(int)itemCategory.livery].items[liveryID].name;
+        float reflectionLevel = m.inventory[(int)itemCategory.livery].items[liveryID].liveryReflection;
         string path = "Vehicles/Paints/" + liveryName;
         UnityEngine.Texture tex = UnityEngine.Resources.Load <Texture> (path);
         // A missing texture is only logged; the material still receives it.
@@ -319,13 +319,12 @@ public class vehicleControllerScript : Photon.MonoBehaviour
             return;
         else if (isMultiplayer && !photonView.isMine)
             return;
-        // Fires once per run; resetVehicle clears lineCrossed. Mode 0 takes the single-player
-        // path.
+        // Fires once per run; resetVehicle clears lineCrossed.
         if ((t.position.z > finishLine) && !lineCrossed)
         {
             StartCoroutine (deployParachute ());
             lineCrossed = true;
-            if ((int)m.gameMode == 0)
+            if (m.gameMode == RaceType.singleplayer)
             {
                 StartCoroutine (m.playerCrosslineSingleplayer ());
             }
@@ -711,8 +710,8 @@ public class vehicleControllerScript : Photon.MonoBehaviour
     }
     void ZeroVeloBeforeRace()
     {
-        // Holds the car still while gameState is below 8 and the race is unfinished.
-        if (((int)m.gameState < 8) && !m.player_finishedRace)
+        // Holds the car still while gameState is before green and the race is unfinished.
+        if ((m.gameState < GameMode.green) && !m.player_finishedRace)
         {
             r.velocity = Vector3.zero;
             r.angularVelocity = Vector3.zero;
@@ -954,7 +953,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
         // Resets the race after resetTime seconds upside down.
         if (resetTimer > resetTime)
         {
-            if ((int)m.gameMode == 0)
+            if (m.gameMode == RaceType.singleplayer)
             {
                 m.resetSingleplayerRace ();
             }
