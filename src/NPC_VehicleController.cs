@@ -600,14 +600,14 @@ public class NPC_VehicleController : MonoBehaviour {
 				r.AddRelativeTorque (upwards, side, spin);
 		}
         
-		// Runs even without throttle or ground contact, pinning the car while gameState's numeric
-		// value is below 8 and the race is unfinished.
+		// Runs even without throttle or ground contact, pinning the car while gameState is before
+		// green and the race is unfinished.
 		ZeroVeloBeforeRace ();
 	}
 
 	void ZeroVeloBeforeRace ()
 	{
-		if ((int)m.gameState < 8 && !m.NPC_finishedRace) {
+		if (m.gameState < GameMode.green && !m.NPC_finishedRace) {
 			r.velocity = Vector3.zero;
 			r.angularVelocity = Vector3.zero;
 		}
