@@ -452,13 +452,11 @@ public class NPC_VehicleController : MonoBehaviour {
 				Vector3 relativeCarVelocity = wheel.tireGraphic.localEulerAngles;
 				relativeCarVelocity.z = 90;
 				wheel.tireGraphic.localEulerAngles = relativeCarVelocity;
-				// 57.29578 converts radians per second to degrees per second, because Rotate takes
-				// degrees.
-				wheel.tireGraphic.Rotate (Vector3.right * (wheel.groundSpeed.z / (wheelRadius)) * Time.deltaTime* 57.29578f * 8.5f);
+				wheel.tireGraphic.Rotate (Vector3.right * (wheel.groundSpeed.z / (wheelRadius)) * Time.deltaTime* Mathf.Rad2Deg * 8.5f);
 
 			// -------------------------- ROTATE TIRES ------------------------------
 			} else if (!handbrake && wheel.driveWheel) {
-				wheel.tireGraphic.Rotate (Vector3.right * (wheel.groundSpeed.z / (wheelRadius)) * Time.deltaTime* 57.29578f * 0.6f);
+				wheel.tireGraphic.Rotate (Vector3.right * (wheel.groundSpeed.z / (wheelRadius)) * Time.deltaTime* Mathf.Rad2Deg * 0.6f);
 			}
         }
     }
@@ -624,7 +622,7 @@ public class NPC_VehicleController : MonoBehaviour {
 
 
             // simulate ackerman steering (at the moment: a rotation around a point somewhere nearer the middle of the back wheels for now)
-            t.RotateAround(t.position + t.right * steerAngle * steer, t.up, change * 57.29578f * Time.deltaTime * steer);
+            t.RotateAround(t.position + t.right * steerAngle * steer, t.up, change * Mathf.Rad2Deg * Time.deltaTime * steer);
 
             // debug draw
             Vector3 a = t.position + t.right * steerAngle * steer;
