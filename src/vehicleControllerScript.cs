@@ -280,8 +280,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
         {
             UnityEngine.Debug.Log ("WARNING player livery " + liveryName + " was not found.");
         }
-        Renderer rdr = liveryPart.GetComponent <Renderer> ();
-        Material mat = rdr.materials[0];
+        Material mat = liveryPart.GetComponent <Renderer> ().materials[0];
         mat.SetTexture ("_Decal", tex);
         mat.SetFloat ("_Reflectivity", reflectionLevel);
     }
@@ -381,8 +380,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
             }
             // An integer range, so each frame has a 1-in-crazynessResurgence chance of a fresh
             // kick. A value of 1 reseeds every frame.
-            int playRandom = UnityEngine.Random.Range (0, crazynessResurgence);
-            if (playRandom == 0)
+            if (UnityEngine.Random.Range (0, crazynessResurgence) == 0)
             {
                 resetRandomSeed ();
             }
@@ -475,7 +473,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
             {
                 wheel.wheelVelo = r.GetPointVelocity (hit.point);
                 wheel.groundSpeed = wheel.wheelGraphic.InverseTransformDirection (wheel.wheelVelo);
-                if ((bool)skidmarks)
+                if (skidmarks)
                 {
                     // While a skid strip is running, a mark is added at most every 0.02 s per
                     // wheel. A wheel whose strip was broken (lastSkidmark -1) marks at once.
@@ -604,7 +602,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
                 {
                     wheel.wheelVelo *= 0.9f * (1f - throttle);
                 }
-                if ((bool)skidmarks)
+                if (skidmarks)
                 {
                     wheel.lastSkidmark = -1;
                 }
@@ -617,7 +615,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
     {
         if (throttle > 0)
         {
-            flameLight.GetComponent <Light> ().intensity = (float)5.0f;
+            flameLight.GetComponent <Light> ().intensity = 5.0f;
             flames.transform.localScale = FlamesScale;
             // The integer range gives frames 0 to 13, so flameFrames needs at least 14 entries.
             int frame = UnityEngine.Random.Range (0, 14);
@@ -888,7 +886,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
     void  SetUpSkidmarks (
     )
     {
-        if ((bool)FindObjectOfType (typeof(Skidmarks)))
+        if (FindObjectOfType (typeof(Skidmarks)))
         {
             skidmarks = FindObjectOfType (typeof(Skidmarks)) as Skidmarks;
             smokeParticleSystem = skidmarks.GetComponentInChildren <ParticleSystem> ();
@@ -928,8 +926,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
         if (isMultiplayer)
         {
             // Only pressed or not pressed is sent, so remote throttle is always 0 or 1.
-            var pedal = throttle > 0;
-            photonView.RPC ("setNetworkPedalState", PhotonTargets.Others, pedal);
+            photonView.RPC ("setNetworkPedalState", PhotonTargets.Others, throttle > 0);
         }
     }
     [PunRPC()]
@@ -1061,12 +1058,12 @@ public class vehicleControllerScript : Photon.MonoBehaviour
     {
         if (speed > topSpeed / 2f)
         {
-            return (float)minimumTurn;
+            return minimumTurn;
         }
         // Turn falls linearly from maximumTurn at rest to minimumTurn at half of topSpeed (in
         // m/s), then holds. With 160 mph that half is about 35.8 m/s.
         float speedTurnRatio = 1f - (speed / (topSpeed / 2f));
-        return (float)minimumTurn + speedTurnRatio * ((float)maximumTurn - (float)minimumTurn);
+        return minimumTurn + speedTurnRatio * ((float)maximumTurn - (float)minimumTurn);
     }
     float  EvaluateNormPower (
                                         float normPower)
