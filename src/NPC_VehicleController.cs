@@ -143,8 +143,7 @@ public class NPC_VehicleController : MonoBehaviour {
     {
 		flameSprites.Clear ();
 		// GetComponentsInChildren also returns a Renderer on the flames object itself.
-		Renderer[] temp = flames.GetComponentsInChildren<Renderer> ();
-		foreach (Renderer r in temp) {
+		foreach (Renderer r in flames.GetComponentsInChildren<Renderer> ()) {
 			flameSprites.Add(r);
 		}
 	}
