@@ -11,7 +11,7 @@ using UnityEngine.UI;
 public class vehicleControllerScript : Photon.MonoBehaviour
 {
     private const bool handbrake = false;
-    private const float extremiumMax = 30.0f;
+    private const float extremumMax = 30.0f;
     private const float asymptoteMax = 15.0f;
     public bool  isMultiplayer;
     public Material brakeLights;
@@ -90,7 +90,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
     public bool hasRemoteSpawned;
     private bool started;
     public  List<Renderer> flameSprites = new List <Renderer> ();
-    private float tiltMulitplier = 1;
+    private float tiltMultiplier = 1;
     public  GameObject[]  colliders;
     private void init()
     {
@@ -120,7 +120,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
         {
             wheel.lastEmitPosition = wheel.collider.transform.position;
         }
-        tiltMulitplier = 0.5f;
+        tiltMultiplier = 0.5f;
         return ;
     }
     public IEnumerator  setupAsMultiplayerLocal (
@@ -574,11 +574,11 @@ public class vehicleControllerScript : Photon.MonoBehaviour
                 // Wheel graphics only steer and spin while their collider touches the ground.
                 if (wheel.steerWheel)
                 {
-                    Vector3 R = wheel.wheelGraphic.parent.localEulerAngles;
+                    Vector3 wheelAngles = wheel.wheelGraphic.parent.localEulerAngles;
                     // The visual wheels turn half of maximumTurn. E.g. full lock with 15 gives 7.5
                     // degrees.
-                    R.z = steer * maximumTurn * 0.5f;
-                    wheel.wheelGraphic.parent.localEulerAngles = R;
+                    wheelAngles.z = steer * maximumTurn * 0.5f;
+                    wheel.wheelGraphic.parent.localEulerAngles = wheelAngles;
                     wheel.tireGraphic.Rotate (Vector3.left * (wheel.groundSpeed.y / (wheelRadius * 0.770f)) * UnityEngine.Time.deltaTime * Mathf.Rad2Deg);
                 }
                 else if (wheel.driveWheel)
@@ -672,10 +672,10 @@ public class vehicleControllerScript : Photon.MonoBehaviour
                 upgradePower = 1;
             }
             upgradePower *= kickPowerFromUpgrades;
-            float tmp = rndImpulse.x * upgradePower;
+            float sidewaysKick = rndImpulse.x * upgradePower;
             // Large kicks get 20% more. E.g. x = 99 with 1.023 gives 101.3, which passes 90, so
             // the factor becomes 1.2276 and x becomes 121.5 before the ±130 clamp.
-            if (tmp > 90f || tmp < -90f)
+            if (sidewaysKick > 90f || sidewaysKick < -90f)
             {
                 //intended overkick
                 upgradePower *= 1.2f;
@@ -688,7 +688,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
                                 t.forward * UnityEngine.Time.deltaTime * (force - rotationalForce), ForceMode.Acceleration);
                 MotorFixUnity5 (true);
             }
-            int kRndPower = 0;
+            int xRndPower = 0;
             int yRndPower = Mathf.RoundToInt (RandomSteerPower * randomSeed.y);
             // A roll torque spread evenly around zero, from ±(z * RandomRollPower), rounded to
             // whole units.
@@ -699,7 +699,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
             float zDampening = localSpeed.z * (-1000) * rollDampening;
             if (!m.clutch)
             {
-                r.AddRelativeTorque (kRndPower, yRndPower, zRndPower + zDampening);
+                r.AddRelativeTorque (xRndPower, yRndPower, zRndPower + zDampening);
             }
         }
         // Runs after the throttle, every physics step, so the car stays pinned until the state
@@ -718,19 +718,19 @@ public class vehicleControllerScript : Photon.MonoBehaviour
     public void  MotorFixUnity5 (
                                         bool  throttle)
     {
-        float asymptote = 0.0f;
+        float torque = 0.0f;
         // A token 0.01 torque is set only when the car is nearly stopped (< 0.5 m/s). Every other
         // call sets motorTorque to 0 on all wheels. Forward drive itself comes from AddForce.
         if (throttle)
         {
             if (GetComponent <Rigidbody> ().velocity.magnitude < 0.5f)
             {
-                asymptote = 0.01f;
+                torque = 0.01f;
             }
         }
         foreach (Wheel wheel in wheels)
         {
-            wheel.collider.motorTorque = asymptote;
+            wheel.collider.motorTorque = torque;
         }
     }
     void  ApplySteering (
@@ -742,7 +742,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
             float steerAngle = steer;
             // Steer is in [-1, 1], so the angle runs from 90 down to 60 degrees. steer 0 gives 3,
             // and full lock gives 3 / sin 60 ≈ 3.46.
-            float wheelAngle = 3.0f / Mathf.Sin ((90.0f - steerAngle * extremiumMax) * Mathf.Deg2Rad);
+            float wheelAngle = 3.0f / Mathf.Sin ((90.0f - steerAngle * extremumMax) * Mathf.Deg2Rad);
             float turnSpeed = EvaluateSpeedToTurn (r.velocity.magnitude);
             // The turn rate is capped at ±turnSpeed / 10. At rest, with maximumTurn 15, the cap is
             // ±1.5 rad/s.
@@ -812,25 +812,25 @@ public class vehicleControllerScript : Photon.MonoBehaviour
         finishLine_marker = GameObject.Find ("finish line");
         finishLine = finishLine_marker.transform.position.z;
     }
-    float  currentTireHieght;
+    float  currentTireHeight;
     public float setTireHeight {
         get 
         {
-            return currentTireHieght;
+            return currentTireHeight;
         }
         set 
         {
             // Sets tyre height, width and collider scale to one value. While racing, Update
             // overwrites these each frame.
-            currentTireHieght = value;
+            currentTireHeight = value;
 
-            wheels[2].deformHandle.localScale = new Vector3(wheels[2].deformHandle.localScale.x, currentTireHieght, wheels[2].deformHandle.localScale.z);
-            wheels[2].deformHandle.localScale = new Vector3(wheels[2].deformHandle.localScale.x, wheels[2].deformHandle.localScale.y, currentTireHieght);
-            wheels[3].deformHandle.localScale = new Vector3(wheels[3].deformHandle.localScale.x, currentTireHieght, wheels[3].deformHandle.localScale.z);
-            wheels[3].deformHandle.localScale = new Vector3(wheels[3].deformHandle.localScale.x, wheels[3].deformHandle.localScale.y, currentTireHieght);
+            wheels[2].deformHandle.localScale = new Vector3(wheels[2].deformHandle.localScale.x, currentTireHeight, wheels[2].deformHandle.localScale.z);
+            wheels[2].deformHandle.localScale = new Vector3(wheels[2].deformHandle.localScale.x, wheels[2].deformHandle.localScale.y, currentTireHeight);
+            wheels[3].deformHandle.localScale = new Vector3(wheels[3].deformHandle.localScale.x, currentTireHeight, wheels[3].deformHandle.localScale.z);
+            wheels[3].deformHandle.localScale = new Vector3(wheels[3].deformHandle.localScale.x, wheels[3].deformHandle.localScale.y, currentTireHeight);
 
-            wheels[2].collider.transform.localScale = Vector3.one * currentTireHieght;
-            wheels[3].collider.transform.localScale = Vector3.one * currentTireHieght;
+            wheels[2].collider.transform.localScale = Vector3.one * currentTireHeight;
+            wheels[3].collider.transform.localScale = Vector3.one * currentTireHeight;
         }
     }
     IEnumerator deployParachute (
@@ -906,7 +906,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
     void  GetInput (
     )
     {
-        float inputTiltSteering = GameManager.Instance.tiltSteering?Input.acceleration.x*tiltMulitplier:GUI_steer;
+        float inputTiltSteering = GameManager.Instance.tiltSteering?Input.acceleration.x*tiltMultiplier:GUI_steer;
         inputTiltSteering *= GameManager.Instance.SteeringSensitivity;
         // Tilt or touch is scaled by sensitivity and 7, then the keyboard axis is added. E.g. tilt
         // 0.2 with multiplier 0.5 and sensitivity 1 gives 0.7.
