@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// The throttle is set only by GetInput and is always 0 or 1.
 /// </summary>
 public class NPC_VehicleController : MonoBehaviour {
-	const float extremiumMax = 30f; // max wheel power before wheel spin
+	const float extremumMax = 30f; // max wheel power before wheel spin
 	const float asymptoteMax = 15f; // slip after wheel spin
 
 	public Material brakeLights; // renderer with brake lights material
@@ -143,8 +143,8 @@ public class NPC_VehicleController : MonoBehaviour {
     {
 		flameSprites.Clear ();
 		// GetComponentsInChildren also returns a Renderer on the flames object itself.
-		foreach (Renderer r in flames.GetComponentsInChildren<Renderer> ()) {
-			flameSprites.Add(r);
+		foreach (Renderer sr in flames.GetComponentsInChildren<Renderer> ()) {
+			flameSprites.Add(sr);
 		}
 	}
 
@@ -213,9 +213,9 @@ public class NPC_VehicleController : MonoBehaviour {
 			flames.transform.localScale = FlamesScale;
 			// The integer Range excludes its upper bound and picks 0..13, so flameFrames needs at
 			// least 14 entries.
-			int rndX = Random.Range(0, 14);
-			foreach (Renderer r in flameSprites) {
-				r.material.mainTextureOffset = flameFrames[rndX];
+			int frame = Random.Range(0, 14);
+			foreach (Renderer sr in flameSprites) {
+				sr.material.mainTextureOffset = flameFrames[frame];
 			}
 		} else {
 			flameLight.GetComponent<Light>().intensity = 0f;
@@ -443,14 +443,13 @@ public class NPC_VehicleController : MonoBehaviour {
 
 			// -------------------------- STEER WHEELS ------------------------------
 			if (wheel.steerWheel) {
-				// This local r hides the Rigidbody field r inside this block.
-				Vector3 r = wheel.wheelGraphic.parent.localEulerAngles;
-				r.y = this.steer * maximumTurn;
-				wheel.wheelGraphic.parent.localEulerAngles = r;
+				Vector3 wheelAngles = wheel.wheelGraphic.parent.localEulerAngles;
+				wheelAngles.y = this.steer * maximumTurn;
+				wheel.wheelGraphic.parent.localEulerAngles = wheelAngles;
 
-				Vector3 relativeCarVelocity = wheel.tireGraphic.localEulerAngles;
-				relativeCarVelocity.z = 90;
-				wheel.tireGraphic.localEulerAngles = relativeCarVelocity;
+				Vector3 tireAngles = wheel.tireGraphic.localEulerAngles;
+				tireAngles.z = 90;
+				wheel.tireGraphic.localEulerAngles = tireAngles;
 				wheel.tireGraphic.Rotate (Vector3.right * (wheel.groundSpeed.z / (wheelRadius)) * Time.deltaTime* Mathf.Rad2Deg * 8.5f);
 
 			// -------------------------- ROTATE TIRES ------------------------------
@@ -502,17 +501,17 @@ public class NPC_VehicleController : MonoBehaviour {
             float relativeSpeedSquared = relativeVelocity.x * relativeVelocity.x;
             // Example: a sideways speed of 3 gives extremum 21 and asymptote 10.5. From about 5.5
             // sideways the extremum is 0.
-            float extremiumValue = Mathf.Clamp(extremiumMax - relativeSpeedSquared, 0, extremiumMax);
+            float extremumValue = Mathf.Clamp(extremumMax - relativeSpeedSquared, 0, extremumMax);
             float asymptoteValue = Mathf.Clamp(asymptoteMax - relativeSpeedSquared / 2, 0, asymptoteMax);
 
             wfcForward.extremumSlip = 1;
-            wfcForward.extremumValue = extremiumValue;
+            wfcForward.extremumValue = extremumValue;
             wfcForward.asymptoteSlip = 2;
 		    wfcForward.asymptoteValue = asymptoteValue;
 		    wfcForward.stiffness = 1;
 
             wfcSideway.extremumSlip = 1;
-            wfcSideway.extremumValue = extremiumValue;
+            wfcSideway.extremumValue = extremumValue;
             wfcSideway.asymptoteSlip = 2;
 		    wfcSideway.asymptoteValue = asymptoteValue;
 		    wfcSideway.stiffness = 1;
@@ -615,7 +614,7 @@ public class NPC_VehicleController : MonoBehaviour {
             // All this relative stuff shouldn't be necessary, but the .forward values do not
             // seem to be returning values for the car's local forward direction...
             // What a pain!
-            float steerAngle = 3 / Mathf.Sin(((90 - extremiumMax * steer) * Mathf.PI / 180));
+            float steerAngle = 3 / Mathf.Sin(((90 - extremumMax * steer) * Mathf.PI / 180));
             float turnSpeed = EvaluateSpeedToTurn(r.velocity.magnitude);
             float change = Mathf.Clamp((relativeVelocity.z / steerAngle), -turnSpeed / 10, turnSpeed / 10);
 
