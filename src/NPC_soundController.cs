@@ -7,15 +7,15 @@ using UnityEngine;
 public class NPC_soundController : MonoBehaviour {
 
     public AudioClip takeOffSound;
-    AudioSource takeOffaudio;
+    AudioSource takeOffAudio;
 
 	void Awake ()
 	{
-		takeOffaudio = gameObject.AddComponent <AudioSource>();
-		takeOffaudio.loop = false;
-		takeOffaudio.playOnAwake = false;
-		takeOffaudio.clip = takeOffSound;
-		takeOffaudio.volume = 1f;
+		takeOffAudio = gameObject.AddComponent <AudioSource>();
+		takeOffAudio.loop = false;
+		takeOffAudio.playOnAwake = false;
+		takeOffAudio.clip = takeOffSound;
+		takeOffAudio.volume = 1f;
 	}
 
     /// <summary>
@@ -24,6 +24,6 @@ public class NPC_soundController : MonoBehaviour {
     public void takeOff (bool play)
     {
 		if (play)
-			takeOffaudio.Play ();
+			takeOffAudio.Play ();
     }
 }

@@ -12,7 +12,7 @@ public class soundController : MonoBehaviour {
     bool fadeOutCalled = false;
     // SOUNDS
     public AudioClip takeOffSound;
-    AudioSource takeOffaudio;
+    AudioSource takeOffAudio;
     public AudioClip revSound;
     AudioSource revAudio;
     public AudioClip crashSound;
@@ -32,11 +32,11 @@ public class soundController : MonoBehaviour {
 		// get components
 		car = GetComponent<vehicleControllerScript> ();
 
-		takeOffaudio = gameObject.AddComponent <AudioSource>();
-		takeOffaudio.loop = false;
-		takeOffaudio.playOnAwake = false;
-		takeOffaudio.clip = takeOffSound;
-		takeOffaudio.volume = 1f;
+		takeOffAudio = gameObject.AddComponent <AudioSource>();
+		takeOffAudio.loop = false;
+		takeOffAudio.playOnAwake = false;
+		takeOffAudio.clip = takeOffSound;
+		takeOffAudio.volume = 1f;
 		
 		
 		revAudio = gameObject.AddComponent <AudioSource>();
@@ -79,12 +79,12 @@ public class soundController : MonoBehaviour {
 	{
 		// Remote vehicles skip the throttle fade and hold take-off volume at full.
 		if (isRemoteVehicle) {
-			takeOffaudio.volume = 1f;
+			takeOffAudio.volume = 1f;
 			return;
 		}
 
 		if (car.throttle > 0f) {
-			takeOffaudio.volume = 1f;
+			takeOffAudio.volume = 1f;
 			// Re-arms the fade so that the next throttle release starts a new one.
 			fadeOutCalled = false;
 		}
@@ -99,7 +99,7 @@ public class soundController : MonoBehaviour {
     {
 		// Mutes the burnout source so it does not play over the take-off sound.
 		burnoutAudio.volume = 0f;
-          takeOffaudio.Play ();
+          takeOffAudio.Play ();
     }
     
 	IEnumerator fadeOut()
@@ -109,7 +109,7 @@ public class soundController : MonoBehaviour {
         // back to 1. The timer reaches 1 after about a second, so the volume is near 0.5 at half a
         // second.
         while (timer < 1f && (car.throttle == 0f)) {
-            takeOffaudio.volume = Mathf.Lerp(1f, 0f, timer);
+            takeOffAudio.volume = Mathf.Lerp(1f, 0f, timer);
             timer += Time.deltaTime;
             yield return 0;
         }
