@@ -23,8 +23,7 @@ public class AchievementData
 		// Zero increments count as complete and avoid dividing by zero.
 		if (increments == 0) { return 100f; }
         // For example, 3 of 12 steps is 25 percent; values above the total clamp to 100.
-        float percentCompleted = (float)current / increments * 100;
-		return Mathf.Clamp(percentCompleted, 0, 100);
+		return Mathf.Clamp(current / increments * 100, 0, 100);
 	}
 }
 
@@ -51,8 +50,7 @@ public static class Achievements
 		//meticulous
 		if (gm.player.hasWon)
 		{
-			int career = gm.round[0];
-			ReportProgress(achievements[0], career);
+			ReportProgress(achievements[0], gm.round[0]);
 		}
         //online adict
         if (playerSettings.wins_MP > 0)
@@ -60,7 +58,7 @@ public static class Achievements
             ReportCompleted(achievements[1]);	        
         }
 
-		if (playerSettings.upgradeStages[0] > 0 || playerSettings.upgradeStages[1] > 0 || playerSettings.upgradeStages[2] > 0) {
+		if (playerSettings.upgradeStages[UpgradeType.ENGINE] > 0 || playerSettings.upgradeStages[UpgradeType.CHASSIS] > 0 || playerSettings.upgradeStages[UpgradeType.TIRE] > 0) {
 			ReportCompleted(achievements[2]);
 
 		}
@@ -109,9 +107,9 @@ public static class Achievements
 
 		//motorhead
 		int upgrades = 0;
-		upgrades += playerSettings.upgradeStages[0];
-		upgrades += playerSettings.upgradeStages[1];
-		upgrades += playerSettings.upgradeStages[2];
+		upgrades += playerSettings.upgradeStages[UpgradeType.ENGINE];
+		upgrades += playerSettings.upgradeStages[UpgradeType.CHASSIS];
+		upgrades += playerSettings.upgradeStages[UpgradeType.TIRE];
 		ReportProgress(achievements[7], upgrades);
 
 		//grand champion
