@@ -63,23 +63,22 @@ public static class Achievements
 
 		}
 		bool newCarInGarage = false;
-		// Inventory slots 4 and 5 hold engines and liveries; engines 31 and 41 and livery 0 do not
-		// count as a new car.
-		var engines = gm.inventory[4].items;
-		var liveries = gm.inventory[5].items;
-		Item DieselVW = engines[31];
-		Item LV8 = engines[41];
+		// Liveries 31 and 41 and helmet 0 do not count as a new car.
+		var liveries = gm.inventory[(int)itemCategory.livery].items;
+		var helmets = gm.inventory[(int)itemCategory.helmet].items;
+		Item DieselVW = liveries[31];
+		Item LV8 = liveries[41];
 
-		foreach (Item engine in engines) {
-			if (engine.purchased && engine != DieselVW && engine != LV8) {
+		foreach (Item livery in liveries) {
+			if (livery.purchased && livery != DieselVW && livery != LV8) {
 				newCarInGarage = true;
 				break;
 			}
 		}
 		if (!newCarInGarage) {
-			Item default_livery = liveries[0];
-			foreach (Item livery in liveries) {
-				if (livery.purchased && livery != default_livery) {
+			Item default_helmet = helmets[0];
+			foreach (Item helmet in helmets) {
+				if (helmet.purchased && helmet != default_helmet) {
 					newCarInGarage = true;
 					break;
 				}
@@ -90,17 +89,17 @@ public static class Achievements
 
 		}
 		//RedLine Rock Regular Finalist
-		if (gm.inventory[3].items[1].purchased)
+		if (gm.inventory[(int)itemCategory.track].items[1].purchased)
 		{
 			ReportCompleted(achievements[4]);
 		}
 		//RedLine Rock Pro Finalist
-		if (gm.inventory[3].items[2].purchased)
+		if (gm.inventory[(int)itemCategory.track].items[2].purchased)
 		{
 			ReportCompleted(achievements[5]);
 		}
 		//RedLine Rock Xtreme Finalist
-		if (gm.inventory[3].items[3].purchased)
+		if (gm.inventory[(int)itemCategory.track].items[3].purchased)
 		{
 			ReportCompleted(achievements[6]);
 		}
@@ -114,7 +113,7 @@ public static class Achievements
 
 		//grand champion
 		//has won the Xtreme Pro championship
-        if (gm.inventory[3].items[3].purchased)
+        if (gm.inventory[(int)itemCategory.track].items[3].purchased)
 		{
 			// Level is zero-based, so reporting adds one to match the step count.
 			ReportProgress(achievements[8], gm.level[3] + 1);
