@@ -98,7 +98,7 @@ public static class SavedGame
 
 		// Category 3 holds the tracks; each track item carries its own opponents array, so
 		// per-opponent keys are indexed by track position then opponent position.
-		var tracks = m.inventory[3].items;
+		var tracks = m.inventory[(int)itemCategory.track].items;
 		for (int i = 0; i < tracks.Length; i++)
 		{
 			var opponents = tracks[i].opponents;
@@ -211,7 +211,7 @@ public static class SavedGame
 		}
 
 		//load opponent database information
-		var tracks = m.inventory[3].items;
+		var tracks = m.inventory[(int)itemCategory.track].items;
 		for (int i = 0; i < tracks.Length; i++)
 		{
 			var opponents = tracks[i].opponents;
@@ -268,7 +268,7 @@ public static class SavedGame
 
 		// Indexes the tracks category by the selected track, so that value must already be a valid
 		// track index here.
-		m.Opponent = m.inventory[3].items[player.singleplayerSelectedTrack].opponents[0];
+		m.Opponent = m.inventory[(int)itemCategory.track].items[player.singleplayerSelectedTrack].opponents[0];
 
 		//unlock free things
 		m.inventory[0].items[0].purchased = true;
