@@ -110,9 +110,9 @@ public static class DepreciatedSavedGame
         // The upgrade slots are 0 for engine, 1 for chassis and 2 for tire, as the keys show. The
         // slots are written out of order, but each write goes to a fixed index, so the order does
         // not matter.
-        m.player.upgradeStages[0] = ObscuredPrefs.GetInt("player engine_stage");
-        m.player.upgradeStages[2] = ObscuredPrefs.GetInt("player tire_stage");
-        m.player.upgradeStages[1] = ObscuredPrefs.GetInt("player chassis_stage");
+        m.player.upgradeStages[UpgradeType.ENGINE] = ObscuredPrefs.GetInt("player engine_stage");
+        m.player.upgradeStages[UpgradeType.TIRE] = ObscuredPrefs.GetInt("player tire_stage");
+        m.player.upgradeStages[UpgradeType.CHASSIS] = ObscuredPrefs.GetInt("player chassis_stage");
         m.player.helmetId = ObscuredPrefs.GetInt("player helmet");
         m.player.liveryId = ObscuredPrefs.GetInt("player livery");
         // Lane 0 is treated as unset, and that includes a missing key. It becomes lane 2, so a
