@@ -292,12 +292,11 @@ public static class DepreciatedSavedGame
         m.inventory[3].items[0].opponents[0].finalsParticipated = PlayerPrefs.GetInt("track00 opponent00 finalsParticipated");
         m.inventory[3].items[0].opponents[0].finalsWon = PlayerPrefs.GetInt("track00 opponent00 finalsWon");
 
-        // The stray extra semicolon below is an empty statement and has no effect.
         m.inventory[3].items[0].opponents[1].bestReaction = PlayerPrefs.GetFloat("track00 opponent01 bestReaction");
         m.inventory[3].items[0].opponents[1].bestET = PlayerPrefs.GetFloat("track00 opponent01 bestET");
         m.inventory[3].items[0].opponents[1].bestSpeed = PlayerPrefs.GetFloat("track00 opponent01 bestSpeed");
         m.inventory[3].items[0].opponents[1].wins = PlayerPrefs.GetInt("track00 opponent01 wins");
-        m.inventory[3].items[0].opponents[1].raceCount = PlayerPrefs.GetInt("track00 opponent01 raceCount"); ;
+        m.inventory[3].items[0].opponents[1].raceCount = PlayerPrefs.GetInt("track00 opponent01 raceCount");
         m.inventory[3].items[0].opponents[1].finalsParticipated = PlayerPrefs.GetInt("track00 opponent01 finalsParticipated");
         m.inventory[3].items[0].opponents[1].finalsWon = PlayerPrefs.GetInt("track00 opponent01 finalsWon");
 
