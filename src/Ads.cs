@@ -13,7 +13,6 @@ public static class Ads
             InterstitialAds.Init();
         }
 
-        string[] testDevices = GameManager.Instance.projectSettings.testDevices;
-        Prime31.AdMobAndroid.setTestDevices(testDevices);
+        Prime31.AdMobAndroid.setTestDevices(GameManager.Instance.projectSettings.testDevices);
     }
 }

@@ -43,8 +43,7 @@ public static class Device
     {
         get
         {
-            string deviceName = "Android Device";
-            return deviceName;
+            return "Android Device";
         }
     }
 }

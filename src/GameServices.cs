@@ -12,11 +12,9 @@ public static class GameServices
 
 	public static void Submit() {
 		//in mobile it doesn't seem to be possible to unlock or report achievements while offline
-		bool authenticated = IsAuthenticated();
-
 		// Nothing is queued while signed out; progress is only reported on a later call once
 		// signed in.
-		if (!authenticated) {
+		if (!IsAuthenticated()) {
 			return;
 		}
 
@@ -25,9 +23,7 @@ public static class GameServices
 	}
 
 	public static void ShowNativePopup() {
-		bool authenticated = IsAuthenticated();
-
-		if (authenticated) {
+		if (IsAuthenticated()) {
 			Leaderboards.ShowNativePopup();
 		}
 		else {
@@ -61,11 +57,7 @@ public static class GameServices
 	/// <returns></returns>
 	public static bool IsAuthenticated()
 	{
-        bool signedIn = false;
-
-        signedIn = Prime31.PlayGameServices.isSignedIn();
-
-		return signedIn;
+        return Prime31.PlayGameServices.isSignedIn();
 	}
 
 	/// <summary>
