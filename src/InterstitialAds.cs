@@ -133,14 +133,14 @@ public static class InterstitialAds
         //once the attempt-threshold is reached we always want to try and show one, so remember if its reached
 		attemptThresholdReached = true;
 
-		if (IsInterstitalReady())
+		if (IsInterstitialReady())
         {
             Debug.Log("Ignoring request to download interstitial becuase one is already ready");
             return;
         }
         else{
             Debug.Log("Requesting Interstitial Ad...");
-			RequestInterstital(AD_UNIT_ID);
+			RequestInterstitial(AD_UNIT_ID);
         }
 	}
 
@@ -157,12 +157,12 @@ public static class InterstitialAds
 			return;
 		}
 
-		if (IsInterstitalReady()){
+		if (IsInterstitialReady()){
             Debug.Log("Displaying Interstitial Ad...");
             // Resetting before display restarts the count, so the next ad needs another full run
             // of attempts.
             ResetAdAttemptCount();
-            DisplayInterstital();
+            DisplayInterstitial();
         }
         else{
             Debug.Log("Interstitial Ad Display() failed because interstitial was not ready. See log from event for error.");
@@ -174,15 +174,15 @@ public static class InterstitialAds
         AdMobAndroidManager.interstitialFailedToReceiveAdEvent += interstitialFailedToReceiveAdEvent;
     }
 
-    static void RequestInterstital(string Id){
+    static void RequestInterstitial(string Id){
 		AdMobAndroid.requestInterstitial(Id);
 	}
 
-	static bool IsInterstitalReady(){
+	static bool IsInterstitialReady(){
         return AdMobAndroid.isInterstitialReady();
 	}
 
-	static void DisplayInterstital(){
+	static void DisplayInterstitial(){
         AdMobAndroid.displayInterstitial();
 	}
 }
