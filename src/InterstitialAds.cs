@@ -55,8 +55,7 @@ public static class InterstitialAds
 		lastDateAdAttempted = dateToday;
         // Stored as the ToBinary long in string form because PlayerPrefs has no long or date type;
         // Init parses it back with FromBinary.
-        string dateTodayStr = lastDateAdAttempted.ToBinary().ToString();
-        PlayerPrefs.SetString(LAST_DATE_AD_ATTEMPTED_KEY, dateTodayStr);
+        PlayerPrefs.SetString(LAST_DATE_AD_ATTEMPTED_KEY, lastDateAdAttempted.ToBinary().ToString());
     }
 
     static void ResetAttemptThreshold(){
@@ -87,8 +86,7 @@ public static class InterstitialAds
         //get records
         if (PlayerPrefs.HasKey(LAST_DATE_AD_ATTEMPTED_KEY))
         {
-            string dateLastAttemptedInStorage = PlayerPrefs.GetString(LAST_DATE_AD_ATTEMPTED_KEY);
-            lastDateAdAttempted = DateTime.FromBinary(Convert.ToInt64(dateLastAttemptedInStorage));
+            lastDateAdAttempted = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(LAST_DATE_AD_ATTEMPTED_KEY)));
         }
         else{
             // With no stored date the comparison with today fails on the first read, which resets
