@@ -168,9 +168,7 @@ namespace Welmenia
 			MemoryStream stream = new MemoryStream();
 			BinaryFormatter formatter = new BinaryFormatter();
 			
-			System.Collections.Generic.Dictionary<string,string> newData = SaveSystem.savingCache.GetData();
-			
-			formatter.Serialize(stream, newData);
+			formatter.Serialize(stream, SaveSystem.savingCache.GetData());
 			byte[] binaryData = stream.ToArray();
 			
 			int wins = GameManager.Instance.player.wins;

@@ -130,8 +130,7 @@ public static class SaveSystem {
 		// Keys reach the cloud cache only while cloud saving is on. Values set before then exist
 		// only locally.
 		if(cloudSaveEnabled){
-			string convertedValue = value.ToString();
-			savingCache.Add(key, convertedValue);
+			savingCache.Add(key, value.ToString());
 		}
 	}
 	
@@ -141,8 +140,7 @@ public static class SaveSystem {
 		if(cloudSaveEnabled){
 			// "R" round-trips, so float.Parse in GetFloat gets back the same value; both use the
 			// invariant culture, so a cloud save reads the same on a device of another culture.
-			string convertedValue = value.ToString("R", CultureInfo.InvariantCulture);
-			savingCache.Add(key, convertedValue);
+			savingCache.Add(key, value.ToString("R", CultureInfo.InvariantCulture));
 		}
 	}
 	
@@ -151,8 +149,7 @@ public static class SaveSystem {
 		ObscuredPrefs.SetBool(key, value);
 		
 		if(cloudSaveEnabled){
-			string convertedValue = value.ToString();
-			savingCache.Add(key, convertedValue);
+			savingCache.Add(key, value.ToString());
 		}
 	}
 	
