@@ -169,7 +169,7 @@ public static class SaveSystem {
 	public static int GetInt(string key, int defaultValue, DATASOURCE SOURCE){
 		
 		if(SOURCE == DATASOURCE.CLOUD){
-			string cloudValue = loadingCache.Retreive(key);
+			string cloudValue = loadingCache.Retrieve(key);
 			// A missing or empty cloud value yields the default. Any other value that does not
 			// parse throws.
 			return string.IsNullOrEmpty(cloudValue) ?  defaultValue : int.Parse(cloudValue);
@@ -187,7 +187,7 @@ public static class SaveSystem {
 	public static float GetFloat(string key, float defaultValue, DATASOURCE SOURCE){
 		
 		if(SOURCE == DATASOURCE.CLOUD){
-			string cloudValue = loadingCache.Retreive(key);
+			string cloudValue = loadingCache.Retrieve(key);
 			return string.IsNullOrEmpty(cloudValue) ?  defaultValue : float.Parse(cloudValue, CultureInfo.InvariantCulture);
 		}
 		else {
@@ -202,7 +202,7 @@ public static class SaveSystem {
 	public static bool GetBool(string key, bool defaultValue, DATASOURCE SOURCE){
 		
 		if(SOURCE == DATASOURCE.CLOUD){
-			string cloudValue = loadingCache.Retreive(key);
+			string cloudValue = loadingCache.Retrieve(key);
 			return string.IsNullOrEmpty(cloudValue) ?  defaultValue : bool.Parse(cloudValue);
 		}
 		else {
@@ -216,7 +216,7 @@ public static class SaveSystem {
 	
 	public static string GetString(string key, string defaultValue, DATASOURCE SOURCE){
 		if(SOURCE == DATASOURCE.CLOUD){
-			string cloudValue = loadingCache.Retreive(key);
+			string cloudValue = loadingCache.Retrieve(key);
 			return string.IsNullOrEmpty(cloudValue) ?  defaultValue : cloudValue;
 		}
 		else {
@@ -258,7 +258,7 @@ public class SaveDataCache {
 		}
 	}
 
-	public string Retreive(string key){
+	public string Retrieve(string key){
 		
 		if (data.ContainsKey (key)) {
 			return data [key];
