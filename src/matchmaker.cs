@@ -120,7 +120,7 @@ public class matchmaker : Photon.MonoBehaviour
 
 		// Before game state 3 the race has not begun, so the client goes back to matchmaking.
 		// After that, the opponent who left is disqualified.
-		if (GameManager.Instance.localGameStateIndex()<3) { //no race
+		if (GameManager.Instance.localGameStateIndex()<(int)GameMode.tapToContinue) { //no race
 			GameManager.Instance.resetMultiplayerRace (true); //redrop to matchmaking
 
 		} else { //race
