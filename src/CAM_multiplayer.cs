@@ -8,13 +8,13 @@ public class CAM_multiplayer : MonoBehaviour {
 
 	public camController CamController;
 
-	private Transform _null;
+	private Transform waitingCamNull;
 
 	enum mode { matchmaking, stationary, slowTween, normalTween, fastTween }
 	/// <summary>
 	/// Starts in matchmaking, where LateUpdate does nothing.
 	/// </summary>
-	private mode Mode = 0;
+	private mode Mode = mode.matchmaking;
 
 	private Transform lookAt;
 
@@ -102,10 +102,10 @@ public class CAM_multiplayer : MonoBehaviour {
 		gameObject.SetActive(true);
 		GetComponent<Camera>().fieldOfView = 80;
 
-		_null = GameObject.Find ("waitingCam null").transform;
+		waitingCamNull = GameObject.Find ("waitingCam null").transform;
 
-		transform.localPosition = _null.localPosition;
-		transform.localRotation = _null.localRotation;
+		transform.localPosition = waitingCamNull.localPosition;
+		transform.localRotation = waitingCamNull.localRotation;
 	}
 
 	// ----------------------------------------------------------------------
