@@ -61,12 +61,12 @@ public class UpgradesMenu : Welmenia.Menu
             switch (mode)
             {
                 case MODE.ENGINE:
-                    return GameManager.Instance.player.upgradeStages[0];
+                    return GameManager.Instance.player.upgradeStages[UpgradeType.ENGINE];
                 case MODE.CHASSIS:
-                    return GameManager.Instance.player.upgradeStages[1];
+                    return GameManager.Instance.player.upgradeStages[UpgradeType.CHASSIS];
                 case MODE.TIRE:
                 default:
-                    return GameManager.Instance.player.upgradeStages[2];
+                    return GameManager.Instance.player.upgradeStages[UpgradeType.TIRE];
             }
             
         }
@@ -76,14 +76,14 @@ public class UpgradesMenu : Welmenia.Menu
             switch (mode)
             {
                 case MODE.ENGINE:
-                    GameManager.Instance.player.upgradeStages[0] = value;
+                    GameManager.Instance.player.upgradeStages[UpgradeType.ENGINE] = value;
                     break;
                 case MODE.CHASSIS:
-                    GameManager.Instance.player.upgradeStages[1] = value;
+                    GameManager.Instance.player.upgradeStages[UpgradeType.CHASSIS] = value;
                     break;
                 case MODE.TIRE:
                 default:
-                    GameManager.Instance.player.upgradeStages[2] = value;
+                    GameManager.Instance.player.upgradeStages[UpgradeType.TIRE] = value;
                     break;
             }
         }
