@@ -140,7 +140,7 @@ public class UpgradeStatBar : MonoBehaviour
             // "N" plus the decimal count, e.g. 1 gives old 3.0 and new 3.5 as "0.5", the icon,
             // then "3.5" in white.
             string accuracy = "N" + upgrades[upgradeId].decimalsDisplayed;
-            string chosenHex = ColorToHex((Color32)chosen);
+            string chosenHex = ColorToHex(chosen);
             string icon = "<sprite=\"" + iconName + "\" index=0 color=#" + chosenHex + ">";
             string diffText = "<#" + chosenHex + ">" + diff.ToString(accuracy) + " " + icon;
 
@@ -161,8 +161,7 @@ public class UpgradeStatBar : MonoBehaviour
     /// </summary>
     private string ColorToHex(Color32 color)
     {
-        string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
-        return hex;
+        return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
     }
 
     [Serializable]
