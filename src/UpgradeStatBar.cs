@@ -59,11 +59,11 @@ public class UpgradeStatBar : MonoBehaviour
     /// <summary>
     /// Both arrays need at least three entries, one per upgrade row.
     /// </summary>
-    public void SetPips(int[] stages, int[] selectedStage)
+    public void SetPips(int[] stages, int[] selectedStages)
     {
-        SetUpgrade(0, stages[0], selectedStage[0]);
-        SetUpgrade(1, stages[1], selectedStage[1]);
-        SetUpgrade(2, stages[2], selectedStage[2]);
+        SetUpgrade(0, stages[0], selectedStages[0]);
+        SetUpgrade(1, stages[1], selectedStages[1]);
+        SetUpgrade(2, stages[2], selectedStages[2]);
     }
 
     void SetUpgrade(int upgradeId, int stage, int selectedStage)
