@@ -25,9 +25,9 @@ public class UpgradeStatBar : MonoBehaviour
 
     public void Init()
     {
-        SpawnUpgradePips(0, GameManager.Instance.inventory[0].items.Length);
-        SpawnUpgradePips(1, GameManager.Instance.inventory[1].items.Length);
-        SpawnUpgradePips(2, GameManager.Instance.inventory[2].items.Length);
+        SpawnUpgradePips(UpgradeType.ENGINE, GameManager.Instance.inventory[(int)itemCategory.engine].items.Length);
+        SpawnUpgradePips(UpgradeType.CHASSIS, GameManager.Instance.inventory[(int)itemCategory.chassis].items.Length);
+        SpawnUpgradePips(UpgradeType.TIRE, GameManager.Instance.inventory[(int)itemCategory.tire].items.Length);
     }
 
     private void SpawnUpgradePips(int upgradeId, int amount)
@@ -61,9 +61,9 @@ public class UpgradeStatBar : MonoBehaviour
     /// </summary>
     public void SetPips(int[] stages, int[] selectedStages)
     {
-        SetUpgrade(0, stages[0], selectedStages[0]);
-        SetUpgrade(1, stages[1], selectedStages[1]);
-        SetUpgrade(2, stages[2], selectedStages[2]);
+        SetUpgrade(UpgradeType.ENGINE, stages[UpgradeType.ENGINE], selectedStages[UpgradeType.ENGINE]);
+        SetUpgrade(UpgradeType.CHASSIS, stages[UpgradeType.CHASSIS], selectedStages[UpgradeType.CHASSIS]);
+        SetUpgrade(UpgradeType.TIRE, stages[UpgradeType.TIRE], selectedStages[UpgradeType.TIRE]);
     }
 
     void SetUpgrade(int upgradeId, int stage, int selectedStage)
