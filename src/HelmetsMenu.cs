@@ -137,7 +137,7 @@ public class HelmetsMenu : Welmenia.Menu
         int _selectionId = selectionId - 1;
         // The wrap uses the inventory[5] length, while selectionId indexes storeHelmets. Both are
         // treated as the same length.
-        int _maxSelection = GameManager.Instance.inventory[5].items.Length;
+        int _maxSelection = GameManager.Instance.inventory[(int)itemCategory.helmet].items.Length;
 
         if (_selectionId < 0)
             _selectionId = _maxSelection - 1;
@@ -150,7 +150,7 @@ public class HelmetsMenu : Welmenia.Menu
     public void OnNextBtn()
     {
         int _selectionId = selectionId + 1;
-        int _maxSelection = GameManager.Instance.inventory[5].items.Length;
+        int _maxSelection = GameManager.Instance.inventory[(int)itemCategory.helmet].items.Length;
 
         if (_selectionId == _maxSelection)
             _selectionId = 0;
