@@ -32,9 +32,9 @@ public class UIOptionsMenu : MonoBehaviour
 
     private int _touchPressurePercent = 50;
 
-    private const float STEERING_SENSITIVTY_MIN             = 0.5f;
-    private const float STEERING_SENSITIVTY_MAX             = 1.5f;
-    private const float STEERING_SENSITIVTY_INCREMENT       = 0.01f;
+    private const float STEERING_SENSITIVITY_MIN            = 0.5f;
+    private const float STEERING_SENSITIVITY_MAX            = 1.5f;
+    private const float STEERING_SENSITIVITY_INCREMENT      = 0.01f;
 
     private const float TOUCH_PRESSURE_MIN                  = 6f;
     /// <summary>
@@ -72,9 +72,9 @@ public class UIOptionsMenu : MonoBehaviour
     {
         get
         {
-            // The 0.01 factor is STEERING_SENSITIVTY_INCREMENT, so changing the steering step also
+            // The 0.01 factor is STEERING_SENSITIVITY_INCREMENT, so changing the steering step also
             // rescales this. 0% gives 6, 50% gives 3.5 and 100% gives 1.
-            return Mathf.Lerp( TOUCH_PRESSURE_MIN, TOUCH_PRESSURE_MAX, touchPressurePercent * STEERING_SENSITIVTY_INCREMENT );
+            return Mathf.Lerp( TOUCH_PRESSURE_MIN, TOUCH_PRESSURE_MAX, touchPressurePercent * STEERING_SENSITIVITY_INCREMENT );
         }
     }
 
@@ -152,13 +152,13 @@ public class UIOptionsMenu : MonoBehaviour
 
     public void OnSensitivityPlus()
     {
-        GameManager.Instance.SteeringSensitivity += STEERING_SENSITIVTY_INCREMENT;
+        GameManager.Instance.SteeringSensitivity += STEERING_SENSITIVITY_INCREMENT;
         OnSensitivityChange();
     }
 
     public void OnSensitivityMinus()
     {
-        GameManager.Instance.SteeringSensitivity -= STEERING_SENSITIVTY_INCREMENT;
+        GameManager.Instance.SteeringSensitivity -= STEERING_SENSITIVITY_INCREMENT;
         OnSensitivityChange();
     }
 
@@ -166,7 +166,7 @@ public class UIOptionsMenu : MonoBehaviour
     {
         // The plus and minus handlers step without bounds and rely on this clamp to keep the value
         // within 0.5 to 1.5.
-        GameManager.Instance.SteeringSensitivity = Mathf.Clamp( GameManager.Instance.SteeringSensitivity, STEERING_SENSITIVTY_MIN, STEERING_SENSITIVTY_MAX );
+        GameManager.Instance.SteeringSensitivity = Mathf.Clamp( GameManager.Instance.SteeringSensitivity, STEERING_SENSITIVITY_MIN, STEERING_SENSITIVITY_MAX );
 
         // For example, 1.234 becomes 123.4, which rounds to "123%".
         int percentValue    = Mathf.RoundToInt( GameManager.Instance.SteeringSensitivity * 100.0f );
