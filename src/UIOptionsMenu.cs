@@ -170,8 +170,7 @@ public class UIOptionsMenu : MonoBehaviour
 
         // For example, 1.234 becomes 123.4, which rounds to "123%".
         int percentValue    = Mathf.RoundToInt( GameManager.Instance.SteeringSensitivity * 100.0f );
-        string textValue    = percentValue + "%";
-        sensitivityLabel.text = textValue;
+        sensitivityLabel.text = percentValue + "%";
     }
 
     public void OnPedalPressurePlusBtn()
