@@ -143,8 +143,9 @@ public class HeaderMenuController : MonoBehaviour
         // track's prize table.
         int round = GameManager.Instance.round[track];
 
-        // Inventory slot 3 holds the per-track items whose prizemoney list is indexed by round.
-        int prize = GameManager.Instance.inventory[3].items[track].prizemoney[round];
+        // The track slot of the inventory holds the per-track items whose prizemoney list is
+        // indexed by round.
+        int prize = GameManager.Instance.inventory[(int)itemCategory.track].items[track].prizemoney[round];
         string prizeS = prize.ToString("N0");
 
         if (GameManager.Instance.doublePrizeActive)
