@@ -163,7 +163,7 @@ public class HeaderMenuController : MonoBehaviour
         int track = GameManager.Instance.getBestTrackUnlocked();
         int prize = GameManager.Instance.prizeWin_MP[track];
 
-        int _prizeWinWithBonus = GameManager.Instance.prizeWin_MP[track];
+        int bonus = GameManager.Instance.prizeWin_MP[track];
 
         string prizeS;
 
@@ -171,7 +171,7 @@ public class HeaderMenuController : MonoBehaviour
         // than the player's best doubles the shown prize, e.g. 5,000 becomes 10,000.
         if (GameManager.Instance.networkPlayer.bestET > 0 && GameManager.Instance.networkPlayer.bestET < GameManager.Instance.player.bestET_MP)
         {
-            prizeS = (prize + _prizeWinWithBonus).ToString("N0");
+            prizeS = (prize + bonus).ToString("N0");
         }
         else
         {
