@@ -5,7 +5,7 @@ using Xunit;
 
 public class GarageTests
 {
-    static List<UpgradePip> EnginePips => UIManager.Instance.garageMenu.upgradesMenu.statsbars.upgrades[0].pips;
+    static List<UpgradePip> EnginePips => UIManager.Instance.garageMenu.upgradesMenu.statsbars.upgrades[UpgradeType.ENGINE].pips;
 
     static Color PipColor(int i) => EnginePips[i].GetComponent<Image>().color;
 
@@ -21,7 +21,7 @@ public class GarageTests
         using var game = new Game();
         GameManager m = Game.Manager;
         m.addCredits(5000);
-        int price = m.inventory[0].items[1].price;
+        int price = m.inventory[(int)itemCategory.engine].items[1].price;
         game.Do("press garageBtn", "press engineBtn", "press nextBtn", "press buyButton");
         Assert.Equal("BUY ENGINE STAGE 2?", game.Text("textLines1"));
         game.Do("press cancelBtn");
@@ -30,11 +30,11 @@ public class GarageTests
 
         game.Do("press buyButton", "press okButton");
         Assert.Equal(5000 - price, (int)m.credits);
-        Assert.Equal(1, m.player.upgradeStages[0]);
+        Assert.Equal(1, m.player.upgradeStages[UpgradeType.ENGINE]);
         Assert.Equal("SELECTED", game.Text("buyBtnText"));
         Assert.Equal(EnginePips[0].activePurchasedColor, PipColor(1));
         Assert.Equal(EnginePips[0].inactiveColor, PipColor(2));
-        TMPro.TextMeshProUGUI stat = UIManager.Instance.garageMenu.upgradesMenu.statsbars.upgrades[0].flavorText;
+        TMPro.TextMeshProUGUI stat = UIManager.Instance.garageMenu.upgradesMenu.statsbars.upgrades[UpgradeType.ENGINE].flavorText;
         game.Do("press nextBtn");
         Assert.True(IsGreen(PipColor(2)) && IsGreen(stat.color));
         // A gained pip shows the improvement mode's colour, a lost one the reduction mode's.
@@ -47,9 +47,9 @@ public class GarageTests
 
         game.Do("press backBtn");
         Assert.True(game.Shows("singlePlayerBtn"));
-        Assert.Equal(1, m.player.upgradeStages[0]);
+        Assert.Equal(1, m.player.upgradeStages[UpgradeType.ENGINE]);
         game.Restart();
-        Assert.Equal(1, Game.Manager.player.upgradeStages[0]);
+        Assert.Equal(1, Game.Manager.player.upgradeStages[UpgradeType.ENGINE]);
         Assert.Equal(5000 - price, (int)Game.Manager.credits);
     }
 
@@ -60,14 +60,14 @@ public class GarageTests
         GameManager m = Game.Manager;
         m.addCredits(200);
         game.Do("press garageBtn", "press engineBtn", "press nextBtn");
-        Assert.Contains("<#ff0000>" + m.inventory[0].items[1].price.ToString("N0"), game.Text("buyBtnText"));
+        Assert.Contains("<#ff0000>" + m.inventory[(int)itemCategory.engine].items[1].price.ToString("N0"), game.Text("buyBtnText"));
         game.Do("press buyButton");
         Assert.False(game.Shows("okButton"));
 
         game.Do("press helmetsBtn", "press nextBtn");
         Assert.Contains("<#ff0000>", game.Text("buyBtnText"));
         game.Do("press buyButton");
-        Assert.False(m.inventory[5].items[1].purchased);
+        Assert.False(m.inventory[(int)itemCategory.helmet].items[1].purchased);
 
         game.Do("press backBtn");
         game.StartRace();
@@ -85,8 +85,8 @@ public class GarageTests
         using var game = new Game();
         GameManager m = Game.Manager;
         m.addCredits(5000);
-        Item paint = m.inventory[4].items[m.storeLiveries[2]];
-        Item helmet = m.inventory[5].items[m.storeHelmets[1]];
+        Item paint = m.inventory[(int)itemCategory.livery].items[m.storeLiveries[2]];
+        Item helmet = m.inventory[(int)itemCategory.helmet].items[m.storeHelmets[1]];
         game.Do("press garageBtn", "press paintBtn", "press nextBtn", "press nextBtn");
         Assert.Equal(paint.name, game.Text("headingText"));
         game.Do("press buyButton", "wait 0.1");
@@ -96,7 +96,7 @@ public class GarageTests
         Assert.Equal(1, m.player.liveryId);
         game.Do("press nextBtn", "press buyButton", "press nextBtn", "wait 0.1");
         Assert.Equal(2, m.player.liveryId);
-        Assert.Equal(m.inventory[4].items[m.storeLiveries[3]].name, CarTexture(m.player.controller.liveryPart.GetComponent<Renderer>()));
+        Assert.Equal(m.inventory[(int)itemCategory.livery].items[m.storeLiveries[3]].name, CarTexture(m.player.controller.liveryPart.GetComponent<Renderer>()));
 
         game.Do("press helmetsBtn", "press nextBtn", "press buyButton", "wait 0.1");
         Assert.Equal(5000 - paint.price - helmet.price, (int)m.credits);

@@ -14,7 +14,7 @@ public class SaveTests
         GameManager m = Game.Manager;
         vehicle p = m.player;
         return string.Join(" ", (int)m.credits, p.bestRT, p.bestET, p.bestMPH, p.wins, m.raceCount, m.round[0], m.level[0],
-            m.inventory[3].items[0].opponents[0].wins, string.Join(",", p.upgradeStages), p.liveryId, p.helmetId, p.laneId,
+            m.inventory[(int)itemCategory.track].items[0].opponents[0].wins, string.Join(",", p.upgradeStages), p.liveryId, p.helmetId, p.laneId,
             m.soundOption, m.tiltSteering, m.SteeringSensitivity, UIManager.Instance.optionsMenu.touchPressurePercent);
     }
 
@@ -180,6 +180,6 @@ public class SaveTests
         string name = Assert.Single(SavedGames(game));
         game.Do("pick " + name, "wait 0.2");
         Assert.Equal(4000, (int)Game.Manager.credits);
-        Assert.Equal(1, Game.Manager.player.upgradeStages[0]);
+        Assert.Equal(1, Game.Manager.player.upgradeStages[UpgradeType.ENGINE]);
     }
 }

@@ -72,12 +72,12 @@ public class StoreTests
         m = Game.Manager;
         Assert.False(Ads.active);
         Assert.True(m.EverythingUnlockedPurchased && m.prizeDoublerPurchased);
-        Assert.True(m.inventory[0].items[15].purchased);
+        Assert.True(m.inventory[(int)itemCategory.engine].items[15].purchased);
         Assert.Equal(pack, (int)m.credits);
 
         game.StartRace();
         game.Race();
-        Assert.Equal(pack + 2 * m.inventory[3].items[0].prizemoney[1], (int)m.credits);
+        Assert.Equal(pack + 2 * m.inventory[(int)itemCategory.track].items[0].prizemoney[1], (int)m.credits);
         Assert.False(AdMobAndroid.isInterstitialReady());
         game.Do("press tapToContinueBtn", "wait 1");
         Assert.True(m.doublePrizeActive);
@@ -103,7 +103,7 @@ public class StoreTests
         Assert.False(game.Shows("doublePrizeBtn"));
         Assert.Contains("X2", game.Text("roundAndPrizeText"));
         game.Race();
-        Assert.Equal(30 + 2 * m.inventory[3].items[0].prizemoney[1], (int)m.credits);
+        Assert.Equal(30 + 2 * m.inventory[(int)itemCategory.track].items[0].prizemoney[1], (int)m.credits);
         game.Do("press tapToContinueBtn", "wait 1");
         Assert.False(m.doublePrizeActive);
         Assert.True(game.Shows("doublePrizeBtn"));
