@@ -152,25 +152,25 @@ public class Host
                 Run((int)Math.Ceiling(float.Parse(arg, CultureInfo.InvariantCulture) / FrameTime));
                 return "";
             case "until":
-                string[] u = arg.Split(' ');
-                int limit = (int)((u.Length > 1 ? float.Parse(u[1], CultureInfo.InvariantCulture) : 60f) / FrameTime);
-                for (int i = 0; i < limit && FindActive(u[0]) == null && !Quit; i++)
+                string[] untilArgs = arg.Split(' ');
+                int limit = (int)((untilArgs.Length > 1 ? float.Parse(untilArgs[1], CultureInfo.InvariantCulture) : 60f) / FrameTime);
+                for (int i = 0; i < limit && FindActive(untilArgs[0]) == null && !Quit; i++)
                     Run(1);
-                return FindActive(u[0]) == null ? "timed out waiting for " + u[0] + "\n" : "";
+                return FindActive(untilArgs[0]) == null ? "timed out waiting for " + untilArgs[0] + "\n" : "";
             case "show":
                 return Screen();
             case "select":
-                string[] s = arg.Split(' ', 2);
-                if (s.Length < 2)
+                string[] selectArgs = arg.Split(' ', 2);
+                if (selectArgs.Length < 2)
                     return "select LIST ITEM\n";
                 return Touch(() =>
                 {
-                    UIPopupList list = FindActive(s[0])?.GetComponent<UIPopupList>();
+                    UIPopupList list = FindActive(selectArgs[0])?.GetComponent<UIPopupList>();
                     if (list == null)
-                        return "no list " + s[0] + " on the screen\n";
-                    if (!list.items.Contains(s[1]))
-                        return "no item " + s[1] + " in " + s[0] + "\n";
-                    list.selection = s[1];
+                        return "no list " + selectArgs[0] + " on the screen\n";
+                    if (!list.items.Contains(selectArgs[1]))
+                        return "no item " + selectArgs[1] + " in " + selectArgs[0] + "\n";
+                    list.selection = selectArgs[1];
                     return "";
                 });
             case "pick":
