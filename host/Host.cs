@@ -57,7 +57,7 @@ public class Host
     /// What the Play Console holds for the game: its achievements (the Database's) and the ET board, lowest best.
     static void RegisterPlayGames()
     {
-        foreach (AchievementData a in UnityEngine.Object.FindObjectOfType<Database>().achievements)
+        foreach (AchievementData a in Object.FindObjectOfType<Database>().achievements)
             Prime31.PlayGameServices.RegisterAchievement(a.Id, a.name, a.increments, a.hidden);
         Prime31.PlayGameServices.RegisterLeaderboard("YOUR_LEADERBOARD_ID_ET_RECORD", true);
     }

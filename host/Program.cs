@@ -11,7 +11,7 @@ static class Program
     {
         if (args.Contains("relay"))
         {
-            PhotonRelay.Run(System.Threading.CancellationToken.None);
+            PhotonRelay.Run(CancellationToken.None);
             return 0;
         }
         bool fast = args.Contains("--fast");
