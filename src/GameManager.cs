@@ -558,7 +558,7 @@ public class GameManager : Photon.MonoBehaviour
 
             InterstitialAds.AttemptDownload();
 
-            ui.refreshBluepritingUI();
+            ui.refreshBlueprintingUI();
             StartCoroutine(ui.showRaceInfo_SP_endOfRace());
 
             if (player.hasWon)
@@ -1180,7 +1180,7 @@ public class GameManager : Photon.MonoBehaviour
                 player.hasWon = true;
                 }
             }
-        ui.refreshBluepritingUI();
+        ui.refreshBlueprintingUI();
         StartCoroutine(ui.showRaceInfo_MP_endOfRace());
 
         if (player.hasWon || networkPlayer.isDisqualified)
@@ -1586,7 +1586,7 @@ public class GameManager : Photon.MonoBehaviour
 	public void enableBlueprinting () {
 
 		blueprintingPurchasedForEngine[player.upgradeStages[0]] = true;
-		ui.refreshBluepritingUI ();
+		ui.refreshBlueprintingUI ();
         refreshPlayerEnginePower();
     }
 

@@ -442,7 +442,7 @@ public class UIManager : MonoBehaviour
 		}
 	}
 
-	public void refreshBluepritingUI()
+	public void refreshBlueprintingUI()
 	{
 		// Blueprinting is tracked per engine stage, using upgradeStages[0] as the index. A
 		// purchase turns the flame colour flag off, and no purchase turns it on.
@@ -568,7 +568,7 @@ public class UIManager : MonoBehaviour
 		winlose_right.gameObject.SetActive(false);
 		joinRaceButton.SetActive(false);
 		
-		refreshBluepritingUI();
+		refreshBlueprintingUI();
 
 		HUDMenu.doublePrizeBtn.Refresh();
 		HUDMenu.SetActiveBlueprintingBtn(true);
@@ -879,7 +879,7 @@ public class UIManager : MonoBehaviour
 		HUDMenu.SetActiveBlueprintingBtn(true);	
 		HUDMenu.doublePrizeBtn.Hide();
 		
-		refreshBluepritingUI();
+		refreshBlueprintingUI();
 		HUDMenu.vehicleInput.Close();
 		
 		HintUpgrades.SetActive(false);

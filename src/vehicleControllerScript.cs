@@ -106,7 +106,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
         // Converts in place (160 mph becomes 71.5 m/s), so init must run only once per instance.
         topSpeed = Convert_Miles_Per_Hour_To_Meters_Per_Second (topSpeed);
         SetUpSkidmarks ();
-        UIManager.Instance.refreshBluepritingUI ();
+        UIManager.Instance.refreshBlueprintingUI ();
         flameLight.GetComponent <Light> ().intensity = 0;
         init_status = true;
         return ;
@@ -188,7 +188,7 @@ public class vehicleControllerScript : Photon.MonoBehaviour
         // restores it on throttle.
         FlamesScale = flames.transform.localScale;
         flames.transform.localScale = Vector3.zero;
-        UIManager.Instance.refreshBluepritingUI ();
+        UIManager.Instance.refreshBlueprintingUI ();
         GameObject newTires = UnityEngine.Object.Instantiate (m.inventory[(int)itemCategory.tire].items[tyreStage].prefab) as GameObject;
         newTires.transform.parent = newChassisInit.tireSP;
         newTires.transform.localPosition = Vector3.zero;
