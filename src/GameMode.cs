@@ -1,6 +1,7 @@
 /// <summary>
-/// States of the race, held in GameManager.gameState. Some code compares the numbers themselves
-/// (e.g. below 8 the car is held still), so each value is fixed; 1 and 10 are unused.
+/// States of the race, held in GameManager.gameState. Code compares the states by their order
+/// (e.g. before green the car is held still) and sends them over the network as numbers, so each
+/// value is fixed; 1 and 10 are unused.
 /// </summary>
 public enum GameMode
 {

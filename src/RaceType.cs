@@ -1,6 +1,5 @@
 /// <summary>
-/// Kind of race, held in GameManager.gameMode. Single player must stay 0, since some code tests
-/// the number.
+/// Kind of race, held in GameManager.gameMode.
 /// </summary>
 public enum RaceType
 {
