@@ -177,7 +177,7 @@ public class matchmaker : Photon.MonoBehaviour
 	IEnumerator OnJoinedRoom() {
 
 		while (PhotonNetwork.otherPlayers.Length < 1) {
-			debug ("In a roomanager.Instance. Waiting for opponent...");
+			debug ("In a room. Waiting for opponent...");
 			yield return new WaitForSeconds (0.2f);
 
 			if (PhotonNetwork.room == null) //room closed
