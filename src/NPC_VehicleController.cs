@@ -180,11 +180,11 @@ public class NPC_VehicleController : MonoBehaviour {
 	}
 	
 	public void setDifficulty(){
-		int w = m.player.wins; // number of wins
+		int wins = m.player.wins;
 		// Above handicapLimit wins, topSpeed keeps its current value. Example: with handicapLimit
 		// 10 each win adds 0.034, so 5 wins give 2.37. The clamps keep the result within
 		// 2.2..2.54.
-		if (w > m.handicapLimit)
+		if (wins > m.handicapLimit)
 			return;
 
 		// top speed handicap
@@ -192,7 +192,7 @@ public class NPC_VehicleController : MonoBehaviour {
 		float maxTS = 2.54f;
 		float tsRange = maxTS - minTS;
 		tsRange /= m.handicapLimit;
-		topSpeed = minTS + tsRange * w;
+		topSpeed = minTS + tsRange * wins;
 		if(topSpeed < minTS) topSpeed = minTS;
 		if(topSpeed > maxTS) topSpeed = maxTS;
 	}
